@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows a bought pet in its PetInfomation child and closes on OK.
+/// </summary>
+public class BuyPetResultPopup : ModalViewController {
+	protected override void Initialize()
+    {
+        base.Initialize();
+	}
+	
+	protected override void ViewDidLoad () {
+		base.ViewDidLoad ();
+	}
+	
+	public void SetSelectedPet(AliceGamePet pet)
+	{
+		PetInfomation petInfomation = UIHelper.SearchComponent<PetInfomation>(base.gameObject, "PetInfomation");
+		
+		// Does nothing if the child is missing.
+		if (petInfomation == null) return;
+		
+		petInfomation.SetSelectedPet(pet);
+	}
+	
+	public void OkButtonClicked() {
+		DestroyObject(this.gameObject);
+	}
+}
