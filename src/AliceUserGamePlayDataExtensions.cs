@@ -41,7 +41,7 @@ public static class AliceUserGamePlayDataExtensions
 		return thisData.GetItemCountOrValue(AliceGameItemType.Money).ToString();
 	}	
 
-	public static AliceItemBuyRequestResponse BuyCharacter(this AliceUserGamePlayData thisData, AliceGameItemType characterType, int priceMoney, bool useNow)
+	public static AliceItemBuyRequestResponse BuyCharacter(this AliceUserGamePlayData thisData, AliceGameItemType characterType, int priceMoney)
 	{
 		if (!thisData.HasMoney(priceMoney))
 		{

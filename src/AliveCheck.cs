@@ -15,7 +15,8 @@ public class Facebook : MonoBehaviour {
 	/// </summary>
 	public const int DefaultTimeoutMilliSeconds = 60 * 2 * 1000;
 
-    public const string FacebookGraphURL = "https://graph.facebook.com";
+    // The setting FACEBOOK_GRAPH_URL points the Graph requests at another address (the stand-in service).
+    public static readonly string FacebookGraphURL = Environment.GetEnvironmentVariable ("FACEBOOK_GRAPH_URL") ?? "https://graph.facebook.com";
 	public const string FacebookAppID = "YOUR_FACEBOOK_APP_ID";
 
     #region C-API

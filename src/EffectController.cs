@@ -590,8 +590,8 @@ public class EffectController : Controller {
   }
 
   public void DestroyAllOnlyOneObject(int instanceIdOfAttached) {
-    // Walks every type below eff_End, so any new type must be declared before eff_End.
-    for (uint effectId = 0; effectId < (uint)OnlyOneEffectType.eff_End; ++effectId) {
+    // Walks every type below eff_OnlyOneMax, so any new type must be declared before it.
+    for (uint effectId = 0; effectId < (uint)OnlyOneEffectType.eff_OnlyOneMax; ++effectId) {
       DestroyOnlyOneEffect(instanceIdOfAttached, (OnlyOneEffectType)effectId);
     }
 

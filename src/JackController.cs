@@ -44,7 +44,7 @@ public class JackController : Controller {
 		waitJackIndexList = new List<int>();
 		
 		tk2dCameraAnchor = GameObject.Find("Anchor");
-		inGameMgr = (InGameManager)FindObjectOfType(typeof(InGameManager));		
+		inGameMgr = (InGameManager)Object.FindObjectOfType(typeof(InGameManager));		
 		
 		jackComponentMgr.PreloadComponent(jackPrefab.GetComponent<Jack>(), 5);		
 		EndGame();

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class LocalSaveDataKeys
 {
+	public const string NewUser = "NewUser";
 	public const string InviteCount = "InviteCount";
 	public const string SentList = "SentList";
 	public const string DailyBonus = "DailyBonus";

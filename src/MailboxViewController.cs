@@ -94,7 +94,7 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 		
 		List<AliceInboxItem> cakeList = new List<AliceInboxItem>(InboxList.Count);
 		foreach (AliceInboxItem e in InboxList) {
-			if (e.Type == AliceContants.InboxItemType.Item) {	
+			if (e.Type == AliceInboxItemType.UserCake) {	
 				cakeList.Add(e);
 			}
 		}

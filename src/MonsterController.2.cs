@@ -59,7 +59,7 @@ public class MonsterController : Controller {
 		shuffleNumber = new ShuffleNumber(monsterConfig.monsterCountAtLine);
 
 		// preload prefab
-		monsterMgr.PreloadComponent<Monster>( monsterPref.GetComponent<Monster>(), 10 );
+		monsterMgr.PreloadComponent( monsterPref.GetComponent<Monster>(), 10 );
 
 		// EndGame here only empties the waiting list, which is still empty at construction, so the
 		// controller starts in a clean state.
@@ -231,7 +231,7 @@ public class MonsterController : Controller {
 		for(int i = 0; i < monsterConfig.monsterCountAtLine; ++i)
 		{
 		    // spawn
-		    var monster = (Monster)monsterMgr.InstantiateComponent<Monster>(monsterPref.GetComponent<Monster>());
+		    var monster = (Monster)monsterMgr.InstantiateComponent(monsterPref.GetComponent<Monster>());
 			
 			// Initialize monster
 			int suffledNumber = shuffleNumber.GetNumberByIndex(i);

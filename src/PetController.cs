@@ -19,10 +19,10 @@ public class PetController : Controller
 
     public PetController()
     {
-        inGameMgr   =   (InGameManager)FindObjectOfType(typeof(InGameManager));
+        inGameMgr   =   (InGameManager)Object.FindObjectOfType(typeof(InGameManager));
 
         //    M[VFbgxŔÝčĐ˛˛
-        serverData  =   (ServerWrapper)FindObjectOfType(typeof(ServerWrapper));
+        serverData  =   (ServerWrapper)Object.FindObjectOfType(typeof(ServerWrapper));
 
         leftPet     =   null;
         rightPet    =   null;
@@ -197,7 +197,7 @@ public class PetController : Controller
         {
             // Each call makes a new instance from the prefab's Pet component, so every pet is a
             // separate scene object.
-            petPref   =   (Pet)Instantiate(prefObject.GetComponent<Pet>());
+            petPref   =   (Pet)Object.Instantiate(prefObject.GetComponent<Pet>());
         }
 
         return  petPref;
@@ -212,13 +212,13 @@ public class PetController : Controller
         //    «X(£) ÄĄ.
         if( leftPet != null )
         {
-            DestroyObject(leftPet.gameObject);
+            Object.DestroyObject(leftPet.gameObject);
         }
 
         //    ( ŁĄ.
         if( rightPet != null )
         {
-            DestroyObject(rightPet.gameObject);
+            Object.DestroyObject(rightPet.gameObject);
         }
 
 

@@ -205,7 +205,7 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 	{
 		bool fail = true;
 		if(response != null) {
-			if(response.ServerStatus == AliceServerStatusCode.Success) {
+			if(response.ServerStatus == AiceServerStatus.Normal) {
 				fail = false;
 			}
 		}

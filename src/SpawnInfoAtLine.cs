@@ -30,9 +30,9 @@ public class SpawnInfoAtLine
 
 		public void ExplosionDamage(float fDamage, int hittedPositionIndex)
 		{
-			// Only lines spawned with the Attack pattern pass blast damage on to neighbours; every
+			// Only lines spawned with the Horizontal pattern pass blast damage on to neighbours; every
 			// other pattern takes none.
-			if ( monsterPattern != MonsterConfig.MonsterPattern.Attack )
+			if ( monsterPattern != MonsterConfig.MonsterPattern.Horizontal )
 			{
 				return;
 			}

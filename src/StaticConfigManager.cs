@@ -19,6 +19,7 @@ internal struct MapConfig
 {
     public float fScrollPixelSpeed;
     public float fIncreaseSpeedPerWave;
+    public static readonly MapConfig Default = new MapConfig { fScrollPixelSpeed = 4f, fIncreaseSpeedPerWave = 0.5f };
 }
 
 internal struct GameConfig

@@ -125,10 +125,10 @@ public static class UIChangeHelper
             for (int i = 0; i < gamePet.Skills.Count; i++)
             {
                 skill = gamePet.Skills[i];
-                // The bullet splash skill appears as "+value" text. Of the other skills, the first
+                // The power skill appears as "+value" text. Of the other skills, the first
                 // goes in the first image and every later one in the second, so with three or more
                 // skills only the last one stays visible.
-                if (skill.Type == AliceGameItemType.PetSkillBulletSplash)
+                if (skill.Type == AliceGamePetSkillType.MorePower)
                 {
                     petButton.FirstText = string.Format("+{0}", skill.CountOrValue);
                 }

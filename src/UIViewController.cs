@@ -350,6 +350,14 @@ public class UIViewController : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// Keeps the prefab's own size.
+	/// </summary>
+	public GameObject CreatePrefab(string prefabName, float x, float y, float z)
+	{
+		return CreatePrefab(prefabName, x, y, z, -1, -1);
+	}
+
 	public GameObject CreatePrefab(string prefabName, float x, float y, float z, float width, float height, bool overlay = false)
 	{
 		Object prefab = Resources.Load(prefabName);
@@ -381,7 +389,7 @@ public class UIViewController : MonoBehaviour
 		obj.transform.localPosition = new Vector3(x, y, z);
 
 		tk2dSlicedSprite sprite = obj.GetComponent<tk2dSlicedSprite>();
-		if (sprite != null)
+		if (sprite != null && width >= 0)
 		{
 			// The size only takes effect when the prefab root has a tk2dSlicedSprite.
 			sprite.dimensions = new Vector2(width, height);

@@ -1,0 +1,68 @@
+// Stand-in for UnityEngine (the engine): PlayerPrefs, kept in the JSON file that PLAYERPREFS_FILE names.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		class Store
+		{
+			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
+			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
+			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+		}
+
+		static Store store;
+		static string loadedFrom;
+
+		static string FilePath
+		{
+			get { return Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? Path.Combine(AppContext.BaseDirectory, "playerprefs.json"); }
+		}
+
+		static Store Data
+		{
+			get {
+				if (store == null || loadedFrom != FilePath) Reload();
+				return store;
+			}
+		}
+
+		public static void Reload()
+		{
+			string path = loadedFrom = FilePath;
+			store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) ?? new Store() : new Store();
+		}
+
+		public static void Save()
+		{
+			string path = FilePath, dir = Path.GetDirectoryName(Path.GetFullPath(path));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(path, JsonSerializer.Serialize(Data));
+		}
+
+		static void Set<T>(Dictionary<string, T> into, string key, T value)
+		{
+			DeleteOnly(key);
+			into[key] = value;
+			Save();
+		}
+
+		static T Get<T>(Dictionary<string, T> from, string key, T defaultValue) { return from.TryGetValue(key, out T v) ? v : defaultValue; }
+
+		static void DeleteOnly(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
+
+		public static void SetInt(string key, int value) { Set(Data.ints, key, value); }
+		public static void SetFloat(string key, float value) { Set(Data.floats, key, value); }
+		public static void SetString(string key, string value) { Set(Data.strings, key, value); }
+		public static int GetInt(string key, int defaultValue = 0) { return Get(Data.ints, key, defaultValue); }
+		public static float GetFloat(string key, float defaultValue = 0) { return Get(Data.floats, key, defaultValue); }
+		public static string GetString(string key, string defaultValue = "") { return Get(Data.strings, key, defaultValue); }
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+		public static void DeleteKey(string key) { DeleteOnly(key); Save(); }
+		public static void DeleteAll() { Data.ints.Clear(); Data.floats.Clear(); Data.strings.Clear(); Save(); }
+	}
+}
