@@ -142,8 +142,12 @@ public class GameServerStandIn : LoopbackServer
 
 	// A rose purchase comes with its transaction id: the client has added the roses, and the same id
 	// again gets the kept data back unchanged.
+	// The last purchase request, for the tests.
+	public AliceItemBuyRequestResponse LastBuy;
+
 	AliceItemBuyRequestResponse Buy(AliceItemBuyRequestResponse request)
 	{
+		LastBuy = request;
 		string id = UserId(request.GamePlayData.ClientData);
 		AliceUserGamePlayData kept = PlayData(id);
 		if (kept != null && request.TransactionId != null && kept.LastRecord.LastTransactionId == request.TransactionId) {
