@@ -35,6 +35,7 @@ public static class GameScene
 		Root<GameController>("GameRoot");
 		foreach (string screen in Screens) FromView(screen, screen);
 		GameObject.Find("RankingViewController").GetComponentInChildren<UITableView>().TableViewCell = (GameObject)Resources.Load("RankingCell");
+		GameObject.Find("MailboxViewController").GetComponentInChildren<UITableView>().TableViewCell = (GameObject)Resources.Load("MailCell");
 		Root<WelrelioServer>("WelrelioServer");
 		Root<Facebook>("Facebook");
 		Root<SoundPlayer>("SoundPlayer");

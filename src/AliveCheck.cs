@@ -190,6 +190,7 @@ public class Facebook : MonoBehaviour {
 		} else if (PluginHelper.Android) {
 			PluginHelper.AndroidCall ("FacebookLogout");
 		}
+		LocalSaveData.GameFlow.CheckFacebookLogin(false);
 		// Resets the rank to 0 so the next SortRanking does not report a rank-up against the
 		// earlier account.
 		logined = false;
