@@ -114,9 +114,12 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1;
 		public int priority = 128;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
+		bool playing;
+		int playedFrame;
+		// Clips are blank placeholders of no length: a one-shot ends with the frame it was played in.
+		public bool isPlaying { get { return playing && (loop || Time.frameCount == playedFrame); } }
+		public void Play() { playing = clip != null; playedFrame = Time.frameCount; }
+		public void Stop() { playing = false; }
 	}
 
 	public class TextAsset : Object
