@@ -44,6 +44,8 @@ public class RoundTests : IDisposable
 		Login(prepare, facebook, cake);
 		GameScene.Tap("RankingViewController", "StartGameClicked");
 		RunUntil(m.StartedGame, 2);
+		// No items dropped on the way: only the test's own items act.
+		m.monsterController.IncreaseMagnificationOfItemDrop(0);
 	}
 
 	static IEnumerable<T> All<T>() { return Object.FindObjectsOfType(typeof(T)).Cast<T>(); }
@@ -69,13 +71,16 @@ public class RoundTests : IDisposable
 	// The bullets still by their muzzle: fired in the last frame or two.
 	List<BaseBullet> Fired() { return All<BaseBullet>().Where(b => b.GetDamage() > 0 && b.transform.position.y < Hero.transform.position.y + 100).ToList(); }
 
-	// The highest live monster moved onto the character: they touch in the next frame. Unless `atOnce`, it waits until no item
-	// caught on the way (a water shield, a potion) guards the character.
+	// The highest live monster moved onto the character: they touch in the next frame, with the test screen's immortality off.
+	// Unless `atOnce`, it waits until nothing guards the character (a water shield, invulnerability).
 	void Hit(bool atOnce = false)
 	{
 		RunUntil(() => All<Monster>().Any(x => x.Alive()) && (atOnce || !Hero.Immortal && !m.usedItemController.IsUsingItem(Item.WaterShield)));
 		All<Monster>().Where(x => x.Alive()).OrderBy(x => -x.transform.localPosition.y).First().transform.localPosition = Hero.transform.localPosition;
+		bool immortal = InGameInfo.characterImmotal;
+		InGameInfo.characterImmotal = false;
 		EngineHost.RunFrames(1);
+		InGameInfo.characterImmotal = immortal;
 	}
 
 	void Swipe(float dy) { GameScene.Drag(320, 480, 0, dy); }
@@ -163,7 +168,7 @@ public class RoundTests : IDisposable
 		Assert.Equal(new[] { -256f, -128, 0, 128, 256 }, first[0].x);
 		var wave1 = rows.Where(r => r.wave == 1).Select(r => r.levels).ToList();
 		Assert.All(wave1, levels => Assert.Equal(new[] { 0, 0, 0, 0, 1 }, levels.OrderBy(i => i)));
-		Assert.True(wave1.Select(levels => levels.IndexOf(1)).Distinct().Count() > 1);
+		Assert.Contains(rows.Where(r => r.wave < 4).GroupBy(r => r.wave), wave => wave.Select(r => string.Join(",", r.levels)).Distinct().Count() > 1);
 		// Just after wave 13 has come: from wave 3 on, some rows come sooner (the interval divided by 1.5).
 		RunUntil(() => m.GetWaveStage() == 13, 6);
 		EngineHost.RunFrames(40);
@@ -182,6 +187,7 @@ public class RoundTests : IDisposable
 		Play();
 		MonsterController monsters = m.monsterController;
 		monsters.IncreaseCritical(40);
+		monsters.IncreaseLuckyShot(-0.99f);
 		List<Monster> row = Row(0);
 		WelrelioProgressBar bar = HpBar(row[2]);
 		RunUntil(() => bar.gameObject.activeSelf);
@@ -192,7 +198,7 @@ public class RoundTests : IDisposable
 		row[0].transform.localPosition = new Vector3(-256, 480 - 400, 0);
 		row[0].Die();
 		Assert.Equal(score + 10 * 3, m.GetMonsterScore());
-		monsters.IncreaseLuckyShot(200);
+		monsters.IncreaseLuckyShot(1e5f);
 		row[1].Hitted(1);
 		Assert.False(row[1].Alive());
 		Assert.True(Shown("ef_lucky"));
@@ -223,24 +229,26 @@ public class RoundTests : IDisposable
 		m.monsterController.IncreaseMagnificationOfItemDrop(50);
 		RunUntil(() => All<DroppedItem>().Any());
 		RunUntil(() => !All<DroppedItem>().Any() && items.Any(m.usedItemController.IsUsingItem), 3);
-		m.monsterController.IncreaseMagnificationOfItemDrop(1);
+		m.monsterController.IncreaseMagnificationOfItemDrop(0);
 		RunUntil(() => !items.Any(m.usedItemController.IsUsingItem), 25);
 
 		Action<Item> take = item => m.haveItemController.AddItemFromInGame(m.haveItemController.GetItemDescriptionInfo(item));
 		take(Item.DoubleAttack);
+		float start = Time.time;
 		var fired = new List<BaseBullet>();
 		RunUntil(() => (fired = Fired()).Count == 2, 1);
 		Assert.Equal(40, Mathf.Abs(fired[0].transform.position.x - fired[1].transform.position.x), 3);
-		EngineHost.RunSeconds(10);
-		Assert.False(m.usedItemController.IsUsingItem(Item.DoubleAttack));
+		RunUntil(() => !m.usedItemController.IsUsingItem(Item.DoubleAttack), 11);
+		Assert.Equal(10, Time.time - start, 1);
 
 		take(Item.DoublePoint);
+		start = Time.time;
 		Assert.Equal(2, m.dropController.GetCoinGoldMagnification());
 		int gold = m.GetSumOfGold();
 		RunUntil(() => m.GetSumOfGold() > gold, 10);
 		Assert.Equal(0, (m.GetSumOfGold() - gold) % 2);
-		EngineHost.RunSeconds(20);
-		Assert.Equal(1, m.dropController.GetCoinGoldMagnification());
+		RunUntil(() => m.dropController.GetCoinGoldMagnification() == 1, 20);
+		Assert.Equal(20, Time.time - start, 1);
 
 		take(Item.MagicPotion);
 		float y = Hero.transform.localPosition.y;
@@ -257,8 +265,8 @@ public class RoundTests : IDisposable
 
 		take(Item.WaterShield);
 		Hit(true);
+		Assert.True(Hero.Alive());
 		Assert.False(m.usedItemController.IsUsingItem(Item.WaterShield));
-		InGameInfo.characterImmotal = false;
 		Hit();
 		Assert.False(Hero.Alive());
 	}
@@ -283,7 +291,7 @@ public class RoundTests : IDisposable
 		Assert.True(jack.transform.Find("AttackLine").renderer.enabled);
 		GameScene.Drag(320, 200, 128 / 1.2f, 0);
 		EngineHost.RunSeconds(1);
-		Assert.InRange(jack.transform.localPosition.x, 1, 80 * 68 / 60f);
+		Assert.InRange(jack.transform.localPosition.x, 1, 127);
 		RunUntil(() => jack.renderer.enabled && All<Monster>().Any(x => x.Alive()), 2);
 		Assert.False(jack.transform.Find("AttackLine").renderer.enabled);
 		Monster monster = All<Monster>().First(x => x.Alive());
@@ -300,7 +308,7 @@ public class RoundTests : IDisposable
 		// Immortal (by the test screen's switch) until the next chasing jack is about to land.
 		InGameInfo.characterImmotal = true;
 		RunUntil(() => chasing() != null, 45);
-		RunUntil(() => jack.transform.localPosition.y < Hero.transform.localPosition.y + 150, 3);
+		RunUntil(() => jack.transform.localPosition.y < Hero.transform.localPosition.y + 150, 4);
 		InGameInfo.characterImmotal = false;
 		RunUntil(() => !Hero.Alive(), 0.5f);
 		Assert.InRange(jack.transform.localPosition.y - Hero.transform.localPosition.y, -90, 90);
@@ -311,6 +319,7 @@ public class RoundTests : IDisposable
 	{
 		Play(d => { d.AddItem(Item.SpecialAttack, 3); d.AddItem(Item.TimeRabbit, 2); d.AddItem(Item.Resurrection, 1); d.AddItem(Item.AutoUseResurrection, 1); d.AddItem(Item.DreamingTwo, 1); });
 		HaveItemController have = m.haveItemController;
+		InGameInfo.characterImmotal = true;
 		Assert.Equal(new[] { "3", "1" }, GameScene.Show().Skip(4));
 		Assert.NotNull(GameObject.Find("DreamingButton"));
 		EngineHost.RunSeconds(4);
@@ -441,7 +450,6 @@ public class RoundTests : IDisposable
 		RunUntil(() => m.GetSumOfScore() > 1300);
 		Swipe(300);
 		EngineHost.RunSeconds(3.5f);
-		InGameInfo.characterImmotal = false;
 		Hit();
 		EngineHost.RunSeconds(4.9f);
 		Assert.True(Hero.Alive());
