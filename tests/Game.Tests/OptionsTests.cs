@@ -6,28 +6,13 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // The options and the test screen, driven through the example host's scene after a guest login.
-public class OptionsTests : IDisposable
+public class OptionsTests : SceneTest
 {
 	const string Popup = "OverlayRoot/OptionPopup(Clone)/", Test = "TestViewController/View/";
 	static InGameManager Game { get { return (InGameManager)Object.FindObjectOfType(typeof(InGameManager)); } }
 
-	public OptionsTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid() + ".json"));
-		StandInServices.Start();
-		StandInServices.GameServer.Clear();
-		EngineHost.LogSink = s => { };
-	}
 
-	public void Dispose() { InGameInfo.characterImmotal = false; }
 
-	static void Open(string goTo)
-	{
-		GameScene.Start();
-		EngineHost.RunSeconds(8);
-		GameScene.Tap("RankingViewController", goTo);
-		EngineHost.RunSeconds(1);
-	}
 
 	static void Press(string path) { GameObject.Find(path).GetComponent<tk2dButton>().Tap(); EngineHost.RunFrames(1); }
 	static AudioSource[] Playing() { return Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(a => a.isPlaying).ToArray(); }

@@ -6,19 +6,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // The pet screen, its popups and the profile, driven through the example host's scene after a login.
-public class PetTests
+public class PetTests : SceneTest
 {
 	const string Screen = "PetViewController/View/";
-	static AliceUserGamePlayData Kept { get { return StandInServices.GameServer.PlayData(GameServerStandIn.Guest); } }
-	static AliceUserGamePlayData Data { get { return ((WelrelioServer)Object.FindObjectOfType(typeof(WelrelioServer))).GamePlayData; } }
 
-	public PetTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "pets-" + Guid.NewGuid() + ".json"));
-		StandInServices.Start();
-		StandInServices.GameServer.Clear();
-		EngineHost.LogSink = s => { };
-	}
 
 	// The pet screen after a login, with `pets` pets bought there.
 	static void Open(int pets)

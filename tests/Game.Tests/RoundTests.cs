@@ -8,23 +8,12 @@ using Object = UnityEngine.Object;
 using Item = AliceGameItemType;
 
 // A round of play, from the ranking screen to the result screen, driven through the example host's scene with the stand-in services.
-public class RoundTests : IDisposable
+public class RoundTests : SceneTest
 {
-	static GameServerStandIn Server { get { return StandInServices.GameServer; } }
 	InGameManager m;
 	Character Hero { get { return m.playerController.GetCurrentCharacterScript(); } }
 
-	public RoundTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "round-" + Guid.NewGuid() + ".json"));
-		StandInServices.Start();
-		Server.Clear();
-		StandInServices.Graph.Clear();
-		EngineHost.LogSink = s => { };
-	}
 
-	// The test screen's immortality (set by some tests) is kept by the game across scenes.
-	public void Dispose() { InGameInfo.characterImmotal = false; }
 
 	// Logs in, takes the cake pieces away unless asked to keep them, lets `prepare` change the play data and goes to the ranking screen.
 	void Login(Action<AliceUserGamePlayData> prepare = null, bool facebook = false, bool cake = false)

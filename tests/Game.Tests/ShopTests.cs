@@ -6,27 +6,11 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // The shop, the gold and rose shops and the character screen, driven through the example host's scene after a guest login.
-public class ShopTests
+public class ShopTests : SceneTest
 {
 	const string Shop = "ShopViewController/View/", Gold = "OverlayRoot/GoldShop(Clone)/", Rose = "OverlayRoot/RoseShop(Clone)/", Chars = "CharacterSelectViewController/View/";
-	static AliceUserGamePlayData Kept { get { return StandInServices.GameServer.PlayData(GameServerStandIn.Guest); } }
-	static AliceUserGamePlayData Data { get { return ((WelrelioServer)Object.FindObjectOfType(typeof(WelrelioServer))).GamePlayData; } }
 
-	public ShopTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "shops-" + Guid.NewGuid() + ".json"));
-		StandInServices.Start();
-		StandInServices.GameServer.Clear();
-		EngineHost.LogSink = s => { };
-	}
 
-	static void Open(string goTo)
-	{
-		GameScene.Start();
-		EngineHost.RunSeconds(8);
-		GameScene.Tap("RankingViewController", goTo);
-		EngineHost.RunSeconds(1);
-	}
 
 	// A tap on the button, then a second of the game (time for the server's answer).
 	static void Press(string path) { GameObject.Find(path).GetComponent<tk2dButton>().Tap(); EngineHost.RunSeconds(1); }

@@ -6,21 +6,12 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // Cakes, invitations, the invite event, the mailbox and Facebook on the ranking screen, through the example host's scene.
-public class SocialTests
+public class SocialTests : SceneTest
 {
 	const string Me = "100001";
-	static GameServerStandIn Server { get { return StandInServices.GameServer; } }
 	static int[] Money { get { AliceUserGamePlayData d = Server.PlayData(GameServerStandIn.Guest); return new[] { d.GetGold(), d.GetMoney() }; } }
 	static int Cakes { get { return Server.PlayData(Me).GetItemCountOrValue(AliceGameItemType.Cake); } }
 
-	public SocialTests()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid() + ".json"));
-		StandInServices.Start();
-		Server.Clear();
-		StandInServices.Graph.Clear();
-		EngineHost.LogSink = s => { };
-	}
 
 	static void Start(bool facebook)
 	{

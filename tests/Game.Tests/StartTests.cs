@@ -7,17 +7,12 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // The start (logos, login, the ranking screen), driven through the example host's scene with the stand-in services.
-public class StartTests
+public class StartTests : SceneTest
 {
-	static GameServerStandIn Server { get { return StandInServices.GameServer; } }
 	readonly List<string> log = new List<string>();
 
 	public StartTests()
 	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid() + ".json"));
-		StandInServices.Start();
-		Server.Clear();
-		StandInServices.Graph.Clear();
 		EngineHost.LogSink = log.Add;
 	}
 

@@ -1,2 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
 // The tests share one engine (static scene and clock), so they run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// Each scene test starts with its own saved-data file and emptied stand-in services.
+public abstract class SceneTest : IDisposable
+{
+	protected static GameServerStandIn Server { get { return StandInServices.GameServer; } }
+	// The guest's play data as the server keeps it, and as the client has it.
+	protected static AliceUserGamePlayData Kept { get { return Server.PlayData(GameServerStandIn.Guest); } }
+	protected static AliceUserGamePlayData Data { get { return ((WelrelioServer)Object.FindObjectOfType(typeof(WelrelioServer))).GamePlayData; } }
+
+	protected SceneTest()
+	{
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid() + ".json"));
+		StandInServices.Start();
+		Server.Clear();
+		StandInServices.Graph.Clear();
+		EngineHost.LogSink = s => { };
+	}
+
+	// The test screen's immortality is kept by the game across scenes.
+	public void Dispose() { InGameInfo.characterImmotal = false; }
+
+	// After a guest login, the screen that the ranking screen's `goTo` opens.
+	protected static void Open(string goTo)
+	{
+		GameScene.Start();
+		EngineHost.RunSeconds(8);
+		GameScene.Tap("RankingViewController", goTo);
+		EngineHost.RunSeconds(1);
+	}
+}
