@@ -42,7 +42,6 @@ public class LocalSaveData
 
 		public static bool TermsOfUseChecked {
 			get { return GetBool(LocalSaveDataKeys.TermsOfUse); }
-			set { SetBool(LocalSaveDataKeys.TermsOfUse, value); }
 		}
 	}
 

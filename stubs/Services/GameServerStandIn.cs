@@ -140,21 +140,16 @@ public class GameServerStandIn : LoopbackServer
 		return response;
 	}
 
-	// A rose purchase comes with its transaction id: the client has added the roses, and the same id
-	// again gets the kept data back unchanged.
 	// The last purchase request, for the tests.
 	public AliceItemBuyRequestResponse LastBuy;
+
+	// A rose purchase comes with its transaction id, which the kept data records; the client has added the roses.
 
 	AliceItemBuyRequestResponse Buy(AliceItemBuyRequestResponse request)
 	{
 		LastBuy = request;
 		string id = UserId(request.GamePlayData.ClientData);
-		AliceUserGamePlayData kept = PlayData(id);
-		if (kept != null && request.TransactionId != null && kept.LastRecord.LastTransactionId == request.TransactionId) {
-			request.GamePlayData = kept;
-			return request;
-		}
-		kept = Keep(request.GamePlayData);
+		AliceUserGamePlayData kept = Keep(request.GamePlayData);
 		if (request.TransactionId != null) {
 			kept.LastRecord.LastTransactionId = request.TransactionId;
 		}

@@ -75,7 +75,6 @@ public class GraphStandIn : LoopbackServer
 			return Page(request, Everyone().Where(p => p.installed).OrderByDescending(p => p.score).Select(p => (JsonNode)new JsonObject() {
 				["user"] = new JsonObject() { ["id"] = p.id, ["name"] = p.name },
 				["score"] = p.score,
-				["application"] = new JsonObject() { ["id"] = Facebook.FacebookAppID },
 			}));
 		}
 		if (path == "/me/scores" && request.HttpMethod == "POST") {

@@ -270,7 +270,7 @@ namespace UnityEngine
 
 		static void Call(MonoBehaviour mb, string name)
 		{
-			if (Invoke(mb, FindMethod(mb.GetType(), name), null) is IEnumerator e) StartRoutine(mb, e, null);
+			if (Invoke(mb, FindMethod(mb.GetType(), name), null) is IEnumerator e) StartRoutine(mb, e);
 		}
 
 		internal static bool Send(GameObject g, string name, object arg)
@@ -281,18 +281,18 @@ namespace UnityEngine
 				MethodInfo m = FindMethod(mb.GetType(), name, arg != null);
 				if (m == null || mb.destroyed) continue;
 				any = true;
-				if (Invoke(mb, m, arg) is IEnumerator e) StartRoutine(mb, e, null);
+				if (Invoke(mb, m, arg) is IEnumerator e) StartRoutine(mb, e);
 			}
 			return any;
 		}
 
-		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (mb.destroyed || !mb.go.inScene || !mb.go.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = mb, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = mb, routine = routine };
 			routines.Add(c);
 			c.Step();
 			return c;

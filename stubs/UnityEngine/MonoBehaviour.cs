@@ -8,16 +8,9 @@ namespace UnityEngine
 	{
 		internal bool awoken, onEnabled, started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			object r = EngineHost.Invoke(this, EngineHost.FindMethod(GetType(), methodName), value);
-			return r is IEnumerator e ? EngineHost.StartRoutine(this, e, methodName) : null;
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in EngineHost.routines) if (c.owner == this && c.methodName == methodName) c.done = true;
-		}
+		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine); }
+		// As in Unity, this stops only coroutines started by name, and the game starts none that way.
+		public void StopCoroutine(string methodName) { }
 	}
 
 	public class YieldInstruction { }
@@ -26,7 +19,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		internal object wait;
 		internal int yieldFrame;
@@ -46,7 +38,7 @@ namespace UnityEngine
 			}
 			wait = routine.Current;
 			yieldFrame = Time.frameCount;
-			if (wait is IEnumerator nested) wait = EngineHost.StartRoutine(owner, nested, null);
+			if (wait is IEnumerator nested) wait = EngineHost.StartRoutine(owner, nested);
 			if (wait is WaitForSeconds ws) resumeAt = Time.time + ws.seconds;
 			if (wait is Coroutine c && !c.done) c.waiter = this;
 		}

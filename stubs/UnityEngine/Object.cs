@@ -32,11 +32,8 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			if (original is GameObject go) return Cloner.Clone(go, null);
-			if (original is Component c) return Cloner.Clone(c.gameObject, c);
-			Object copy = (Object)original.MemberwiseClone();
-			typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, ++lastId);
-			copy.name = original.name + "(Clone)";
-			return copy;
+			Component c = (Component)original;
+			return Cloner.Clone(c.gameObject, c);
 		}
 
 		public static Object FindObjectOfType(Type type) { return EngineHost.FindAll(type).FirstOrDefault(); }
@@ -55,7 +52,6 @@ namespace UnityEngine
 		public Camera camera { get { return go.GetComponent<Camera>(); } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

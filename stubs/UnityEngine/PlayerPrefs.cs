@@ -11,7 +11,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -46,23 +45,17 @@ namespace UnityEngine
 
 		static void Set<T>(Dictionary<string, T> into, string key, T value)
 		{
-			DeleteOnly(key);
+			Data.ints.Remove(key);
+			Data.strings.Remove(key);
 			into[key] = value;
 			Save();
 		}
 
 		static T Get<T>(Dictionary<string, T> from, string key, T defaultValue) { return from.TryGetValue(key, out T v) ? v : defaultValue; }
 
-		static void DeleteOnly(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
-
 		public static void SetInt(string key, int value) { Set(Data.ints, key, value); }
-		public static void SetFloat(string key, float value) { Set(Data.floats, key, value); }
 		public static void SetString(string key, string value) { Set(Data.strings, key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(Data.ints, key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0) { return Get(Data.floats, key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(Data.strings, key, defaultValue); }
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { DeleteOnly(key); Save(); }
-		public static void DeleteAll() { Data.ints.Clear(); Data.floats.Clear(); Data.strings.Clear(); Save(); }
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,12 +10,8 @@ public class OptionsTests : SceneTest
 	const string Popup = "OverlayRoot/OptionPopup(Clone)/", Test = "TestViewController/View/";
 	static InGameManager Game { get { return (InGameManager)Object.FindObjectOfType(typeof(InGameManager)); } }
 
-
-
-
 	static void Press(string path) { GameObject.Find(path).GetComponent<tk2dButton>().Tap(); EngineHost.RunFrames(1); }
 	static AudioSource[] Playing() { return Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(a => a.isPlaying).ToArray(); }
-	static string Text(string path) { return GameObject.Find(path).GetComponent<tk2dTextMesh>().text; }
 
 	// How far the character moves for a 60 px drag in a round.
 	static float Drag()

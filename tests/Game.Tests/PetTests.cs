@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,6 @@ using Object = UnityEngine.Object;
 public class PetTests : SceneTest
 {
 	const string Screen = "PetViewController/View/";
-
 
 	// The pet screen after a login, with `pets` pets bought there.
 	static void Open(int pets)

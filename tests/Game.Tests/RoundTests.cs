@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,8 +11,6 @@ public class RoundTests : SceneTest
 {
 	InGameManager m;
 	Character Hero { get { return m.playerController.GetCurrentCharacterScript(); } }
-
-
 
 	// Logs in, takes the cake pieces away unless asked to keep them, lets `prepare` change the play data and goes to the ranking screen.
 	void Login(Action<AliceUserGamePlayData> prepare = null, bool facebook = false, bool cake = false)

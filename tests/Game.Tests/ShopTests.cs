@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Store;
 using UnityEngine;
 using Xunit;
@@ -10,11 +9,8 @@ public class ShopTests : SceneTest
 {
 	const string Shop = "ShopViewController/View/", Gold = "OverlayRoot/GoldShop(Clone)/", Rose = "OverlayRoot/RoseShop(Clone)/", Chars = "CharacterSelectViewController/View/";
 
-
-
 	// A tap on the button, then a second of the game (time for the server's answer).
 	static void Press(string path) { GameObject.Find(path).GetComponent<tk2dButton>().Tap(); EngineHost.RunSeconds(1); }
-	static string Text(string path) { return GameObject.Find(path).GetComponent<tk2dTextMesh>().text; }
 	static string[] Texts(params string[] paths) { return Array.ConvertAll(paths, p => Text(Shop + p)); }
 	static bool Shows(string key) { return GameScene.Show().Contains(LocalStrings.GetText(key)); }
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,7 +10,6 @@ public class SocialTests : SceneTest
 	const string Me = "100001";
 	static int[] Money { get { AliceUserGamePlayData d = Server.PlayData(GameServerStandIn.Guest); return new[] { d.GetGold(), d.GetMoney() }; } }
 	static int Cakes { get { return Server.PlayData(Me).GetItemCountOrValue(AliceGameItemType.Cake); } }
-
 
 	static void Start(bool facebook)
 	{

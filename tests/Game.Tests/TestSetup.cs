@@ -14,9 +14,11 @@ public abstract class SceneTest : IDisposable
 	protected static AliceUserGamePlayData Kept { get { return Server.PlayData(GameServerStandIn.Guest); } }
 	protected static AliceUserGamePlayData Data { get { return ((WelrelioServer)Object.FindObjectOfType(typeof(WelrelioServer))).GamePlayData; } }
 
+	readonly string prefsFile = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid() + ".json");
+
 	protected SceneTest()
 	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid() + ".json"));
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
 		StandInServices.Start();
 		Server.Clear();
 		StandInServices.Graph.Clear();
@@ -24,7 +26,13 @@ public abstract class SceneTest : IDisposable
 	}
 
 	// The test screen's immortality is kept by the game across scenes.
-	public void Dispose() { InGameInfo.characterImmotal = false; }
+	public void Dispose()
+	{
+		InGameInfo.characterImmotal = false;
+		File.Delete(prefsFile);
+	}
+
+	protected static string Text(string path) { return GameObject.Find(path).GetComponent<tk2dTextMesh>().text; }
 
 	// After a guest login, the screen that the ranking screen's `goTo` opens.
 	protected static void Open(string goTo)

@@ -21,20 +21,18 @@ public class tk2dTileMap : MonoBehaviour
 public class tk2dTileMapData
 {
 	public enum SortMethod { BottomLeft, TopLeft, BottomRight, TopRight }
-	public enum TileType { Rectangular, Isometric }
 
 	public Vector3 tileSize = new Vector3(1, 1, 1);
-	public TileType tileType;
 	public SortMethod sortMethod;
 	public UnityEngine.Object[] tilePrefabs = new UnityEngine.Object[0];
 	public LayerInfo[] Layers = new LayerInfo[0];
 
 	public int NumLayers { get { return Layers.Length; } }
 
-	// Isometric maps shift every odd row by half a tile.
+	// Rectangular tiles: no row is shifted.
 	public void GetTileOffset(out float x, out float y)
 	{
-		x = tileType == TileType.Isometric ? 0.5f : 0;
+		x = 0;
 		y = 0;
 	}
 }
