@@ -12,8 +12,7 @@ public class PetTests : SceneTest
 	// The pet screen after a login, with `pets` pets bought there.
 	static void Open(int pets)
 	{
-		GameScene.Start();
-		EngineHost.RunSeconds(8);
+		LogIn();
 		GameScene.Tap("RankingViewController", "GoToPet");
 		EngineHost.RunSeconds(1);
 		Data.AddItem(AliceGameItemType.Gold, pets * 3500);

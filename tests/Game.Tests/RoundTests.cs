@@ -16,8 +16,7 @@ public class RoundTests : SceneTest
 	void Login(Action<AliceUserGamePlayData> prepare = null, bool facebook = false, bool cake = false)
 	{
 		if (facebook) LocalSaveData.GameFlow.CheckFacebookLogin(true);
-		GameScene.Start();
-		EngineHost.RunSeconds(8);
+		LogIn();
 		GameScene.Tap("WelrelioMessageBox(Clone)", "FirstButtonClicked");
 		AliceUserGamePlayData data = ((WelrelioServer)Object.FindObjectOfType(typeof(WelrelioServer))).GamePlayData;
 		if (!cake) data.RemoveItem(Item.Cake, 25);

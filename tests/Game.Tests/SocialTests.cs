@@ -14,8 +14,7 @@ public class SocialTests : SceneTest
 	static void Start(bool facebook)
 	{
 		LocalSaveData.GameFlow.CheckFacebookLogin(facebook);
-		GameScene.Start();
-		EngineHost.RunSeconds(8);
+		LogIn();
 	}
 
 	static void Tap(string target, string method) { GameScene.Tap(target, method); EngineHost.RunSeconds(1); }

@@ -34,11 +34,17 @@ public abstract class SceneTest : IDisposable
 
 	protected static string Text(string path) { return GameObject.Find(path).GetComponent<tk2dTextMesh>().text; }
 
-	// After a guest login, the screen that the ranking screen's `goTo` opens.
-	protected static void Open(string goTo)
+	// A new scene, run through the logos and the login to the ranking screen.
+	protected static void LogIn()
 	{
 		GameScene.Start();
 		EngineHost.RunSeconds(8);
+	}
+
+	// After a guest login, the screen that the ranking screen's `goTo` opens.
+	protected static void Open(string goTo)
+	{
+		LogIn();
 		GameScene.Tap("RankingViewController", goTo);
 		EngineHost.RunSeconds(1);
 	}
