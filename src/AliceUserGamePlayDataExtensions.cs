@@ -542,6 +542,10 @@ public static class AliceUserGamePlayDataExtensions
 	{
 		AliceUserGamePlayData copiedData = thisData.DeepCopy();
 
+		if (copiedData.PlayRecord == null)
+		{
+			copiedData.PlayRecord = new AliceGamePlayRecord();
+		}
 		if (gameOverData.gold > copiedData.PlayRecord.BestGoldCollect)
 		{
 			copiedData.PlayRecord.BestGoldCollect = gameOverData.gold;

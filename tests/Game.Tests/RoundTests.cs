@@ -80,7 +80,22 @@ public class RoundTests : SceneTest
 	[Fact]
 	public void RoundStartsFromRankingShopAndTestScreens()
 	{
-		Play(cake: true);
+		// A fresh player's round from the shop, before any from the ranking screen, runs to its result.
+		Login();
+		GameScene.Tap("RankingViewController", "GoToShop");
+		EngineHost.RunSeconds(1);
+		GameScene.Tap("ShopViewController", "StartGameClicked");
+		EngineHost.RunSeconds(3);
+		Exit();
+		Assert.Equal("GameResultViewController", GameScene.Current.name);
+		int best = Kept.PlayRecord.BestTotalScore;
+		Assert.True(best > 0);
+		GameScene.Tap("GameResultViewController", "OKButtonClicked");
+		EngineHost.RunSeconds(1);
+		Assert.Contains(best.ToString(), GameScene.Show());
+		Data.AddItem(Item.Cake, 25);
+		GameScene.Tap("RankingViewController", "StartGameClicked");
+		RunUntil(m.StartedGame, 2);
 		Assert.Equal(2, ((CakeEffect)Object.FindObjectOfType(typeof(CakeEffect))).GetComponent<tk2dSprite>().scale.x, 3);
 		Assert.Equal(1, Server.PlayData(GameServerStandIn.Guest).PlayRecord.TotalPlayCount);
 		Assert.Equal("GameViewController", GameScene.Current.name);
