@@ -47,7 +47,9 @@ public class OptionsTests : SceneTest
 	[Fact]
 	public void TestScreenSetsTheRound()
 	{
-		Open("GoToTheTest");
+		LogIn();
+		Press("RankingViewController/View/TestButton");
+		EngineHost.RunSeconds(1);
 		Press(Test + "ImmortalButton");
 		Press(Test + "ShortWaveButton");
 		Press(Test + "WeaponLvUpButton");

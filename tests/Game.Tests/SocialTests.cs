@@ -96,7 +96,7 @@ public class SocialTests : SceneTest
 		EngineHost.RunSeconds(1);
 		Assert.Contains("Ann Baker", GameScene.Show());
 		Assert.True(LocalSaveData.GameFlow.FacebookLogined);
-		GameScene.Tap("RankingViewController", "Logout");
+		GameObject.Find("RankingViewController/View/LogoutButton").GetComponent<tk2dButton>().Tap();
 		EngineHost.RunSeconds(8);
 		Assert.False(LocalSaveData.GameFlow.FacebookLogined);
 		Assert.False(((Facebook)Object.FindObjectOfType(typeof(Facebook))).Logined);

@@ -102,7 +102,7 @@ public class StartTests : SceneTest
 		Assert.Equal(items[0].title, ticker.text);
 		EngineHost.RunSeconds(10);
 		Assert.Equal(items[1].title, ticker.text);
-		GameScene.Tap("WelrelioSignboard", "Clicked");
+		GameObject.Find("WelrelioSignboard").GetComponent<tk2dButton>().Tap();
 		Assert.Contains(items[1].detail, GameScene.Show());
 	}
 
