@@ -1,4 +1,4 @@
-// Stand-in for the game's server (not rebuilt): keeps each user's play data and inbox in memory and applies the server rules of AliceGameData.cs.
+// Stand-in for the game's server (not rebuilt): keeps each user's play data and inbox (StandInServices.Data) and applies the server rules of AliceGameData.cs.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -8,8 +8,8 @@ public class GameServerStandIn : LoopbackServer
 	/// <summary>The key of a user who signs in without a Facebook id.</summary>
 	public const string Guest = "guest";
 
-	readonly Dictionary<string, AliceUserGamePlayData> users = new Dictionary<string, AliceUserGamePlayData>();
-	readonly Dictionary<string, List<AliceInboxItem>> inboxes = new Dictionary<string, List<AliceInboxItem>>();
+	static Dictionary<string, AliceUserGamePlayData> users { get { return StandInServices.Data.users; } }
+	static Dictionary<string, List<AliceInboxItem>> inboxes { get { return StandInServices.Data.inboxes; } }
 
 	// Test hooks: the status and text of the next login replies.
 	public AiceServerStatus LoginStatus = AiceServerStatus.Normal;
@@ -50,12 +50,13 @@ public class GameServerStandIn : LoopbackServer
 		}
 	}
 
-	/// <summary>Test hook: forgets every user and inbox and answers normally again.</summary>
+	/// <summary>Test hook: forgets every user and inbox, in the data file too, and answers normally again.</summary>
 	public void Clear()
 	{
 		lock (gate) {
 			users.Clear();
 			inboxes.Clear();
+			StandInServices.Save();
 			LoginStatus = AiceServerStatus.Normal;
 			ServerText = null;
 			Silent = false;

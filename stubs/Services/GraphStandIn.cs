@@ -1,4 +1,4 @@
-// Stand-in for the Graph API of the sign-in service (not rebuilt): the player, friends, scores and blank pictures of graph.json.
+// Stand-in for the Graph API of the sign-in service (not rebuilt): the player, friends, scores and blank pictures of graph.json, with the posted scores kept (StandInServices.Data).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +29,7 @@ public class GraphStandIn : LoopbackServer
 
 	public GraphStandIn()
 	{
-		Clear();
+		Load();
 	}
 
 	public string PlayerId { get { return data.player.id; } }
@@ -42,13 +42,27 @@ public class GraphStandIn : LoopbackServer
 		}
 	}
 
-	/// <summary>Test hook: reloads graph.json (the scores as they were) and answers normally again.</summary>
+	/// <summary>Test hook: forgets the posted scores, in the data file too (the scores of graph.json again), and answers normally again.</summary>
 	public void Clear()
 	{
 		lock (gate) {
-			string file = Path.Combine(Path.GetDirectoryName(typeof(GraphStandIn).Assembly.Location), "graph.json");
-			data = JsonSerializer.Deserialize<GraphData>(File.ReadAllText(file), new JsonSerializerOptions() { IncludeFields = true });
+			StandInServices.Data.scores.Clear();
+			StandInServices.Save();
+			Load();
 			Silent = false;
+		}
+	}
+
+	// graph.json, with the posted scores over it.
+	void Load()
+	{
+		string file = Path.Combine(Path.GetDirectoryName(typeof(GraphStandIn).Assembly.Location), "graph.json");
+		data = JsonSerializer.Deserialize<GraphData>(File.ReadAllText(file), new JsonSerializerOptions() { IncludeFields = true });
+		foreach (Person p in Everyone()) {
+			int score;
+			if (StandInServices.Data.scores.TryGetValue(p.id, out score)) {
+				p.score = score;
+			}
 		}
 	}
 
@@ -79,7 +93,7 @@ public class GraphStandIn : LoopbackServer
 		}
 		if (path == "/me/scores" && request.HttpMethod == "POST") {
 			string score = body.Split('&').Select(WebUtility.UrlDecode).First(f => f.StartsWith("score=")).Substring(6);
-			data.player.score = int.Parse(score);
+			StandInServices.Data.scores[data.player.id] = data.player.score = int.Parse(score);
 			return "true";
 		}
 		return null;

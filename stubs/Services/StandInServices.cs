@@ -1,5 +1,6 @@
-// Stand-in services (the game's server and the Graph API of the sign-in service): each on 127.0.0.1 at a free port, state in memory.
+// Stand-in services (the game's server and the Graph API of the sign-in service): each on 127.0.0.1 at a free port, what they are told kept in a file.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -12,8 +13,27 @@ public static class StandInServices
 	public static GameServerStandIn GameServer { get; private set; }
 	public static GraphStandIn Graph { get; private set; }
 
+	/// <summary>What the services are told: the game server's users and inboxes, the Graph's posted scores.</summary>
+	public class Kept
+	{
+		public Dictionary<string, AliceUserGamePlayData> users = new Dictionary<string, AliceUserGamePlayData>();
+		public Dictionary<string, List<AliceInboxItem>> inboxes = new Dictionary<string, List<AliceInboxItem>>();
+		public Dictionary<string, int> scores = new Dictionary<string, int>();
+	}
+	internal static Kept Data = new Kept();
+
+	// The file that keeps Data across launches: SERVICES_DATA_FILE, default services.json beside the program.
+	static string DataFile {
+		get { return Environment.GetEnvironmentVariable("SERVICES_DATA_FILE") ?? Path.Combine(AppContext.BaseDirectory, "services.json"); }
+	}
+
+	internal static void Save()
+	{
+		File.WriteAllText(DataFile, JSONHelper.ToJsonString(Data));
+	}
+
 	/// <summary>
-	/// Starts both servers once and points the settings WELRELIO_SERVER_URL and FACEBOOK_GRAPH_URL at
+	/// Starts both servers once, with what the data file kept, and points the settings WELRELIO_SERVER_URL and FACEBOOK_GRAPH_URL at
 	/// them; call it before anything touches the Facebook type, which reads its address once.
 	/// </summary>
 	public static void Start()
@@ -21,6 +41,9 @@ public static class StandInServices
 		lock (gate) {
 			if (GameServer != null) {
 				return;
+			}
+			if (File.Exists(DataFile)) {
+				Data = JSONHelper.ToJsonObject<Kept>(File.ReadAllText(DataFile));
 			}
 			GraphStandIn graph = new GraphStandIn();
 			graph.Start();
@@ -35,12 +58,12 @@ public static class StandInServices
 }
 
 /// <summary>
-/// An HttpListener served on a background thread, one request at a time under the lock gate.
-/// Answer gives a string (text or JSON), bytes (an image) or null (404); an exception gives 400.
+/// An HttpListener served on a background thread, one request at a time under the lock gate, which both
+/// servers share; what a POST changes is saved. Answer gives a string (text or JSON), bytes (an image) or null (404); an exception gives 400.
 /// </summary>
 public abstract class LoopbackServer
 {
-	protected readonly object gate = new object();
+	protected static readonly object gate = new object();
 	HttpListener listener;
 	public string Url { get; private set; }
 
@@ -89,6 +112,9 @@ public abstract class LoopbackServer
 				response.StatusCode = Silent ? 503 : 404;
 				if (!Silent) {
 					answer = Answer(context.Request, context.Request.Url.AbsolutePath, body);
+					if (context.Request.HttpMethod == "POST") {
+						StandInServices.Save();
+					}
 				}
 			}
 			if (answer is byte[]) {
