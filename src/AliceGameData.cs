@@ -283,12 +283,12 @@ public class AliceUserGamePlayData
 	}
 
 	/// <summary>
-	/// Only a strictly greater day triggers the swap, so repeated calls with the same day return
-	/// false without swapping again.
+	/// Only another day triggers the swap, so repeated calls with the same day return false
+	/// without swapping again, and a January day after a December one swaps.
 	/// </summary>
 	internal bool CheckRankingResetted(int lastResetDayOfYear)
 	{
-		if (LastRecord.LastResetDayOfYear < lastResetDayOfYear)
+		if (LastRecord.LastResetDayOfYear != lastResetDayOfYear)
 		{
 			LastRecord.LastResetDayOfYear = lastResetDayOfYear;
 			SwapRivals();

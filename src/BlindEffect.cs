@@ -22,11 +22,12 @@ public class BlindEffect : MonoBehaviour {
         if(delta > 0.2f)
         {
             lastTime = cur;
+            bool startedPink = pinkTime;
             foreach(tk2dSprite sprite in sprites){
                 if(pinkTime) sprite.color = pink;
                 else sprite.color = sky;
                 pinkTime = !pinkTime;
-            }pinkTime = !pinkTime;
+            }pinkTime = !startedPink;
         }
     }
 }

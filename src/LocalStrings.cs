@@ -49,7 +49,13 @@ public class LocalStrings
 			int pos = text.LastIndexOf("\";");
 
 			while (pos == -1) {
-				text = text + "\n" + reader.ReadLine();
+				string next = reader.ReadLine();
+				// End of file ends an entry that lacks its closing terminator.
+				if (next == null) {
+					pos = text.Length;
+					break;
+				}
+				text = text + "\n" + next;
 				pos = text.LastIndexOf("\";");
 			}
 
