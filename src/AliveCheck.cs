@@ -289,31 +289,31 @@ public class Facebook : MonoBehaviour {
 			// LoginToGame stops there.
 			friends = FacebookFriends.FromJsonObject (jsonObject);
 			string nextURL = FacebookPaging.Next (jsonObject);
+			bool nextTimeout;
 			while (nextURL != null) {
 				WWW nextRequest = new WWW (nextURL);
 				waitingFrom = Environment.TickCount;
-				while (!NetworkHelper.WaitForResponse(nextRequest, out timeout, waitingFrom, timeoutMilliSeconds)) {
+				while (!NetworkHelper.WaitForResponse(nextRequest, out nextTimeout, waitingFrom, timeoutMilliSeconds)) {
 					yield return null;
 				}
 				// Cleared before each page so any failure ends the paging loop instead of retrying
 				// the same URL.
 				nextURL = null;
-				if (!timeout) {
+				if (!nextTimeout) {
 					string nextResponseText = NetworkHelper.ResponseTextIfNotEmpty (nextRequest);
 					if (nextResponseText != null) {
 						JsonObject nextJsonObject = ParseFacebookResult (nextResponseText);
 						Dictionary<string, FacebookUser> moreFriends = FacebookFriends.FromJsonObject (nextJsonObject);
 						if (moreFriends != null) {
 							foreach (string key in moreFriends.Keys) {
-								// Add throws on a duplicate id across pages. The exception ends
-								// this coroutine before endRequestFriends is called.
-								friends.Add (key, moreFriends [key]);
+								// A friend repeated by a later page keeps one entry.
+								friends [key] = moreFriends [key];
 							}
 						}
 						nextURL = FacebookPaging.Next (nextJsonObject);
 					}
 				}
-				NetworkHelper.CloseIfNotAndroidTimeout (nextRequest, timeout);
+				NetworkHelper.CloseIfNotAndroidTimeout (nextRequest, nextTimeout);
 			}
 		}
 		NetworkHelper.CloseIfNotAndroidTimeout (www, timeout);
@@ -390,14 +390,15 @@ public class Facebook : MonoBehaviour {
 				rankingData = FacebookRankingData.FromJsonObject (jsonObject);
 				if (rankingData != null) {
 					string nextURL = FacebookPaging.Next (jsonObject);
+					bool nextTimeout;
 					while (nextURL != null) {
 						WWW nextRequest = new WWW (nextURL);
 						waitingFrom = Environment.TickCount;
-						while (!NetworkHelper.WaitForResponse(nextRequest, out timeout, waitingFrom, timeoutMilliSeconds)) {
+						while (!NetworkHelper.WaitForResponse(nextRequest, out nextTimeout, waitingFrom, timeoutMilliSeconds)) {
 							yield return null;
 						}
 						nextURL = null;
-						if (!timeout) {
+						if (!nextTimeout) {
 							string nextResponseText = NetworkHelper.ResponseTextIfNotEmpty (nextRequest);
 							JsonObject nextJsonObject = ParseFacebookResult (nextResponseText);
 							FacebookRankingData moreRanking = FacebookRankingData.FromJsonObject (nextJsonObject);
@@ -410,7 +411,7 @@ public class Facebook : MonoBehaviour {
 							}
 							nextURL = FacebookPaging.Next (nextJsonObject);
 						}
-						NetworkHelper.CloseIfNotAndroidTimeout (nextRequest, timeout);
+						NetworkHelper.CloseIfNotAndroidTimeout (nextRequest, nextTimeout);
 					}
 				}
 			}

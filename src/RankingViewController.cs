@@ -8,6 +8,8 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 	private UITableView tableView;
 	private List<string> rivals;
 	private CakeEffect cakeEffect;
+	// Pictures that failed to download are not asked for again until the screen appears again.
+	private HashSet<string> failedPictures = new HashSet<string>();
 	
 	//------------------------------------
 	// UITableViewDelegate
@@ -85,6 +87,7 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 		base.ViewWillAppear();
 		cakeEffect.Reset();
 		pictureLoader.Cancel();
+		failedPictures.Clear();
 		if (welrelioServer.Logined() == true) {
 			UIHelper.BindDataItems(transform, BindDataText, BindDataImage);
 		}
@@ -385,6 +388,8 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 	//------------------------------------
 	private void DidDownloadPicture(string key, bool success)
 	{
+		if (success == false)
+			failedPictures.Add(key);
 		if (topController == false || facebook.Logined == false)
 			return;
 
@@ -417,7 +422,7 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 
 				FacebookUser user = facebook.FriendRankingList[rowIndex];
 				RankingCell cell = go.GetComponent<RankingCell>();
-				if (user.HasPicture == true && cell.HasPicture == false) {
+				if (user.HasPicture == true && cell.HasPicture == false && failedPictures.Contains(user.id) == false) {
 					pictureLoader.Download(user.PictureURL, user.id, DidDownloadPicture);
 					break;
 				}

@@ -72,7 +72,7 @@ public class RuntimeTextureLoader : MonoBehaviour
 	{
 		if (downloading == true) {
 			downloading = false;
-			StopCoroutine("BeginDownload");
+			StopAllCoroutines();
 		}
 	}
 	

@@ -255,6 +255,8 @@ public class UITableView : MonoBehaviour
 		Transform t = VisibleCells.transform;
 		if(scrollToTop || !Scrollable)
 			VisibleCells.transform.localPosition = Vector3.zero;
+		else if (LastVisibleIndex > numberOfCell - 1)
+			VisibleCells.transform.localPosition = new Vector3(0, (numberOfCell - visibleCellCount) * CellHeight, 0);
 		
 		int index = FirstVisibleIndex;
 		while(true)
@@ -483,6 +485,8 @@ public class UITableView : MonoBehaviour
 		{
 			scrollMomentum = 0f;
 			scrollTarget = -1;
+			// A new touch is measured from where it begins, not from where the last one ended.
+			if (Input.GetTouch(0).phase == TouchPhase.Began) prevInputPosition = currentInputPosition;
 
 			Vector2 verticalDelta = verticalDeltaPosition;
 			if (Mathf.Abs(verticalDelta.y) > 0.1f) 
@@ -490,8 +494,7 @@ public class UITableView : MonoBehaviour
 				if (!dragging) 
 				{
 					WillBeginDragging();
-					// The first delta is measured from where the previous touch ended, so it
-					// starts the drag without moving the content.
+					// The first move starts the drag without moving the content.
 					return;
 				}
 				
@@ -533,6 +536,8 @@ public class UITableView : MonoBehaviour
 
 			if (scrollMomentum == 0) 
 			{
+				// LateUpdate no longer runs DidScroll, so this last move is pinned and bound here.
+				DidScroll();
 				DidEndDecelerating();
 			}
 		}

@@ -42,6 +42,14 @@ public class GraphStandIn : LoopbackServer
 		}
 	}
 
+	/// <summary>Test hook: lists a friend once more at the end, as a later page can repeat a friend already sent.</summary>
+	public void RepeatFriend(string userId)
+	{
+		lock (gate) {
+			data.friends.Add(data.friends.First(p => p.id == userId));
+		}
+	}
+
 	/// <summary>Test hook: forgets the posted scores, in the data file too (the scores of graph.json again), and answers normally again.</summary>
 	public void Clear()
 	{

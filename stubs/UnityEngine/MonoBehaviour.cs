@@ -9,8 +9,7 @@ namespace UnityEngine
 		internal bool awoken, onEnabled, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine); }
-		// As in Unity, this stops only coroutines started by name, and the game starts none that way.
-		public void StopCoroutine(string methodName) { }
+		public void StopAllCoroutines() { foreach (Coroutine c in EngineHost.routines) if (c.owner == this) c.done = true; }
 	}
 
 	public class YieldInstruction { }

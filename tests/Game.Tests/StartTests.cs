@@ -60,10 +60,70 @@ public class StartTests : SceneTest
 	public void FacebookLoginListsFriendsByScore()
 	{
 		LocalSaveData.GameFlow.CheckFacebookLogin(true);
+		// The second page of friends repeats one from the first.
+		StandInServices.Graph.RepeatFriend("100002");
 		List<string> shown = Run(8);
 		Assert.NotNull(Server.PlayData(StandInServices.Graph.PlayerId));
 		Assert.Contains("Facebook Request Ranking Success!", log);
 		Assert.Equal(new[] { "Ann Baker", "3400", "Sam Porter", "1200", "Ben Carter", "800", "4", "Cora Diaz", "150" }, shown.Skip(4).Take(9));
+	}
+
+	static Facebook Facebook { get { return (Facebook)Object.FindObjectOfType(typeof(Facebook)); } }
+	static RuntimeTextureLoader Loader { get { return (RuntimeTextureLoader)Object.FindObjectOfType(typeof(RuntimeTextureLoader)); } }
+	static UITableView Table { get { return GameObject.Find("RankingViewController/View/WelrelioTableView").GetComponent<UITableView>(); } }
+	static int Pictures() { return GameObject.Find("RankingViewController").GetComponentsInChildren<RankingCell>().Count(c => c.HasPicture); }
+
+	[Fact]
+	public void FriendsPicturesLoadAndAFailedOneWaitsForTheNextVisit()
+	{
+		LocalSaveData.GameFlow.CheckFacebookLogin(true);
+		GameScene.Start();
+		// The Graph stand-in stops answering once the ranking has come, before the pictures are asked for.
+		for (int i = 0; i < 600 && (Facebook == null || Facebook.FriendRankingList == null); i++) EngineHost.RunFrames(1);
+		StandInServices.Graph.Silent = true;
+		EngineHost.RunSeconds(8);
+		Assert.False(Loader.Downloading);
+		Assert.Equal(0, Pictures());
+		StandInServices.Graph.Silent = false;
+		TapOK();
+		GameScene.Tap("RankingViewController", "GoToShop");
+		EngineHost.RunSeconds(1);
+		GameScene.Tap("ShopViewController", "Back");
+		EngineHost.RunSeconds(3);
+		Assert.Equal(4, Pictures());
+
+		// A cancelled download does not answer, and does not end the next one.
+		var answered = new List<string>();
+		Loader.Download(StandInServices.Graph.Url + "/picture/100003", "cancelled", (key, ok) => answered.Add(key));
+		Loader.Cancel();
+		Loader.Download(StandInServices.Graph.Url + "/picture/100004", "next", (key, ok) => answered.Add(key));
+		EngineHost.RunSeconds(1);
+		Assert.Equal(new[] { "next" }, answered);
+	}
+
+	[Fact]
+	public void RankingTableScrollsByDragsAndKeepsToItsRows()
+	{
+		LocalSaveData.GameFlow.CheckFacebookLogin(true);
+		Run(8);
+		TapOK();
+		// A tap is no drag, wherever the last touch ended.
+		GameScene.Drag(320, 400, 0, 60);
+		EngineHost.RunSeconds(1);
+		EngineHost.QueueTouches(new Touch(0, new Vector2(200, 600), Vector2.zero, TouchPhase.Began));
+		EngineHost.RunFrames(1);
+		Assert.False(Table.Dragging);
+		EngineHost.QueueTouches(new Touch(0, new Vector2(200, 600), Vector2.zero, TouchPhase.Ended));
+		EngineHost.RunFrames(1);
+
+		// Reloaded with fewer rows while scrolled to the bottom, the table binds only rows that are there.
+		List<FacebookUser> rows = Facebook.FriendRankingList;
+		rows.AddRange(rows.Take(4).ToList());
+		Table.ReloadData(false);
+		Table.ScrollToBottom(false);
+		rows.RemoveRange(5, 4);
+		Table.ReloadData(false);
+		Assert.Equal(new[] { "1", "2", "3", "4" }, Table.GetVisibleCells().Select(c => c.name));
 	}
 
 	[Fact]
