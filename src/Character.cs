@@ -17,6 +17,7 @@ public abstract class Character : MonoBehaviour
     bool                    enabledMagicPotion;                 //   (Tś˘ ^ Ě¸ Gŕ˛). 
     bool                    enabledMagnetic;                    //   (wŔŮ).
     bool                    enableResurrection;                 //    Ř`ńD(Á˘Í  ).
+    bool                    enabledSpecialAttack;
 
     bool                    immortal;                           //  ŔŰÍ /    Ý (ÔĂŔËŽÁ˘ĽÂÂ X).
 
@@ -321,6 +322,7 @@ public abstract class Character : MonoBehaviour
         enabledMagicPotion              =   false;
         enabledMagnetic                 =   false;
         enableResurrection              =   false;
+        enabledSpecialAttack            =   false;
 
         //    Ś Č ˛˛ Gŕ˛ Ă ËŘ¸.
         fTimeToAffectOfMagicPotion      =   0.0f;
@@ -347,6 +349,7 @@ public abstract class Character : MonoBehaviour
         enabledMagicPotion      =   false;
         enabledMagnetic         =   false;
         enableResurrection      =   false;
+        enabledSpecialAttack    =   false;
 
 
         //    Character  Ľ ÜÔ Đ.
@@ -384,9 +387,8 @@ public abstract class Character : MonoBehaviour
     public void EnableMagicPotion(bool enable, float fTimeToAffect)
     {
         enabledMagicPotion  =   enable;
-        // The potion and immortality are switched together, so turning off the potion also clears
-        // immortality granted by any other source.
-        immortal            =   enable;
+        // Turning off the potion keeps the immortality of a revival or a special attack that still runs.
+        immortal            =   enable || enableResurrection || enabledSpecialAttack;
 
         if( enable == true )
         {
@@ -420,8 +422,8 @@ public abstract class Character : MonoBehaviour
     public void EnableRessurection(bool enable)
     {
         enableResurrection  =   enable;
-        // Revival sets and clears immortality together with its own flag.
-        immortal            =   enable;
+        // Revival sets immortality with its own flag, and its end keeps that of a potion or a special attack.
+        immortal            =   enable || enabledMagicPotion || enabledSpecialAttack;
 
         //    ┼ ▒Ó.
         if( enable == false )
@@ -457,7 +459,8 @@ public abstract class Character : MonoBehaviour
     //    B█ (░ ˘)  ¸Häđ˛.
     public void EnableSpecialAttack(bool enable)
     {
-        immortal    =   enable;
+        enabledSpecialAttack    =   enable;
+        immortal    =   enable || enabledMagicPotion || enableResurrection;
     }
 
     public void EnablePause(bool enable)

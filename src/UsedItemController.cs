@@ -69,6 +69,11 @@ public class UsedItemController : Controller
                 return false;
             }
         }
+        // Likewise a dreaming mode is refused while a potion runs.
+        if ((itemInfo.kindItemindex == AliceGameItemType.DreamingOne || itemInfo.kindItemindex == AliceGameItemType.DreamingTwo) && IsUsingItem(AliceGameItemType.MagicPotion))
+        {
+            return false;
+        }
 
 
         UsedItem item = null;

@@ -220,7 +220,7 @@ public class RoundTests : SceneTest
 	[Fact]
 	public void DropsFlyToTheCharacterAndItemsTakeEffect()
 	{
-		Play();
+		Play(d => d.AddItem(Item.SpecialAttack, 1));
 		InGameInfo.characterImmotal = true;
 		Hero.EnableMagnetic(true, 250);
 		RunUntil(() => m.GetSumOfGold() > 0);
@@ -262,6 +262,16 @@ public class RoundTests : SceneTest
 		Assert.DoesNotContain(All<Monster>(), x => x.Alive() && x.transform.localPosition.y < 400);
 		Assert.NotNull(Object.FindObjectOfType(typeof(ExplosionMagicPotion)));
 		Assert.Equal(y, Hero.transform.localPosition.y, 0);
+
+		// Under a potion no dreaming starts, and the potion's end keeps a special attack's invulnerability.
+		take(Item.MagicPotion);
+		EngineHost.RunSeconds(1);
+		Assert.False(m.usedItemController.UseItem(m.haveItemController.GetItemDescriptionInfo(Item.DreamingOne)));
+		Swipe(300);
+		RunUntil(() => !m.usedItemController.IsUsingItem(Item.MagicPotion), 3);
+		Assert.True(Hero.Immortal);
+		RunUntil(() => !m.usedItemController.IsUsingItem(Item.SpecialAttack), 2);
+		Assert.False(Hero.Immortal);
 
 		take(Item.WaterShield);
 		Hit(true);
