@@ -400,7 +400,8 @@ public class UIViewController : MonoBehaviour
 
 	IEnumerator coFade(Color colorFrom, Color colorTo, float duration, System.Action callback)
 	{
-		// Each fade replaces the fader reference, so only the latest one is tracked.
+		// A new fade first removes the fader an earlier fade left.
+		HideFader();
 		fader = CreatePrefab("WelrelioFader", 0, 0, -9, 660, 980, true);
         tk2dSlicedSprite sprite = fader.GetComponent<tk2dSlicedSprite>();
         sprite.color = colorFrom;

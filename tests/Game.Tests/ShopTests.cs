@@ -17,7 +17,12 @@ public class ShopTests : SceneTest
 	[Fact]
 	public void WeaponLevelsUpForThePriceOfItsLevelToTheCap()
 	{
-		Open("GoToShop");
+		// A second tap during the fade leaves no fader over the shop.
+		LogIn();
+		GameScene.Tap("RankingViewController", "GoToShop");
+		GameScene.Tap("RankingViewController", "GoToShop");
+		EngineHost.RunSeconds(1);
+		Assert.Null(GameObject.Find("WelrelioFader(Clone)"));
 		string[] labels = { "[DataText]Gold", "WeaponButton/LocalUpperLabel", "ItemPriceLabel", "BuyWeaponButton/LocalUpperLabel" };
 		Assert.Equal(new[] { "2000", "Lv. 01", "200", "Lv. 02" }, Texts(labels));
 		Press(Shop + "BuyWeaponButton/BackgroundButton");
