@@ -153,7 +153,7 @@ public class Monster : MonoBehaviour
 			fDamage *= 2.0f;
 			Vector3 effectPosition = transform.localPosition;
 			effectPosition.y += -70;
-			inGameMgr.effectController.UseIndependentSimpleEffect(SimpleEffectType.eff_Critical, transform.localPosition, 1.5f);
+			inGameMgr.effectController.UseIndependentSimpleEffect(SimpleEffectType.eff_Critical, effectPosition, 1.5f);
 			inGameMgr.soundController.PlayOneShotSound(SoundType.Critical);
 		}
 		

@@ -42,13 +42,13 @@ public class SoundPlayer : MonoBehaviour
         audioComponentManager.PreloadComponent(soundPrefab.GetComponent<Sound>(), 15);
 
         InitializeSoundClip();
-        TemporarySoundPlay();
 
         //  음악, 효과음의 ON, OFF 여부를 세팅
         enabledMusicSound = !LocalSaveData.GameOption.MusicOff;
         // The music and effect flags are read from the saved options only here. Later changes
         // arrive through EnableMusicSound and EnableEffectSound.
         enabledEffectSound = !LocalSaveData.GameOption.SoundOff;
+        TemporarySoundPlay();
     }
 
     private void Awake()
@@ -268,7 +268,7 @@ public class SoundPlayer : MonoBehaviour
             {
                 Sound sound = item.Value;
 
-                if (sound == null) break;
+                if (sound == null) continue;
 				
                 sound.StopLoopSound();
                 audioComponentManager.ReleaseComponent(sound);

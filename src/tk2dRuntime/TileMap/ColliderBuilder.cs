@@ -104,7 +104,7 @@ namespace tk2dRuntime.TileMap
 	            // If the chunk serialized its mesh data, the mesher will recalculate normals.
 	            // Do it here too to match, since GetComponent<MeshCollider>().sharedMesh doesn't regenerate normals.
 	            if (tileMap.serializeRenderData) {
-	            	chunk.mesh.RecalculateNormals();
+	            	chunk.colliderMesh.RecalculateNormals();
 	            }
 	            // This is assigned after vertices, triangles and bounds are set, so the collider
 	            // takes the finished mesh.
