@@ -6,6 +6,8 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 {
 	RuntimeTextureLoader pictureLoader;
 	UITableView tableView;
+	// Pictures that failed to download are not asked for again until the screen appears again.
+	HashSet<string> failedPictures = new HashSet<string>();
 
 	int UITableViewDelegate.NumberOfCell ()
 	{
@@ -69,6 +71,7 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 		base.ViewWillAppear();
 
 		pictureLoader.Cancel();
+		failedPictures.Clear();
 		tableView.ReloadData(true);
 	}
 
@@ -163,6 +166,9 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 
 	void DidDownloadPicture(string key, bool success)
 	{
+		if (success == false) {
+			failedPictures.Add(key);
+		}
 		GameObject[] visibleObjects = tableView.GetVisibleCells();
 		if (visibleObjects == null) {
 			return;
@@ -220,7 +226,7 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 					FacebookUser user = facebook.Friends[inboxItem.Sender];
 					
 					if (user.HasPicture) {
-						if (cellObject.GetComponent<MailCell>().HasPicture == false) {
+						if (cellObject.GetComponent<MailCell>().HasPicture == false && failedPictures.Contains(user.id) == false) {
 							pictureLoader.Download(user.PictureURL, user.id, DidDownloadPicture, 30000);
 							break;
 						}

@@ -76,8 +76,12 @@ public class SocialTests : SceneTest
 		foreach (var (sender, age) in new[] { ("100002", 2.0), ("999", 72.0), ("100003", 0.0) })
 			Server.PutInboxItem(Me, new AliceInboxItem { Sender = sender, DateReceived = DateTime.Now.AddHours(-age), Type = AliceInboxItemType.UserCake, Gift = new AliceGameItem { Type = AliceGameItemType.Cake, CountOrValue = 1 } });
 		string[] keys = Server.Inbox(Me).Select(i => i.RowKey).ToArray();
-		Start(true);
+		// The senders' pictures fail once each.
+		LogInWithoutPictures();
 		Tap("RankingViewController", "GoToMailbox");
+		EngineHost.RunSeconds(2);
+		Assert.False(Loader.Downloading);
+		StandInServices.Graph.Silent = false;
 		Assert.Equal(new[] { "Ann Baker", "2 hours ago", "?", "3 days ago", "Ben Carter", "Just now" }, Texts("MailboxViewController"));
 		Tap("VisibleCells/0", "CakeButtonClicked");
 		Assert.Equal(new[] { "?", "3 days ago", "Ben Carter", "Just now" }, Texts("MailboxViewController"));

@@ -68,20 +68,13 @@ public class StartTests : SceneTest
 		Assert.Equal(new[] { "Ann Baker", "3400", "Sam Porter", "1200", "Ben Carter", "800", "4", "Cora Diaz", "150" }, shown.Skip(4).Take(9));
 	}
 
-	static Facebook Facebook { get { return (Facebook)Object.FindObjectOfType(typeof(Facebook)); } }
-	static RuntimeTextureLoader Loader { get { return (RuntimeTextureLoader)Object.FindObjectOfType(typeof(RuntimeTextureLoader)); } }
 	static UITableView Table { get { return GameObject.Find("RankingViewController/View/WelrelioTableView").GetComponent<UITableView>(); } }
 	static int Pictures() { return GameObject.Find("RankingViewController").GetComponentsInChildren<RankingCell>().Count(c => c.HasPicture); }
 
 	[Fact]
 	public void FriendsPicturesLoadAndAFailedOneWaitsForTheNextVisit()
 	{
-		LocalSaveData.GameFlow.CheckFacebookLogin(true);
-		GameScene.Start();
-		// The Graph stand-in stops answering once the ranking has come, before the pictures are asked for.
-		for (int i = 0; i < 600 && (Facebook == null || Facebook.FriendRankingList == null); i++) EngineHost.RunFrames(1);
-		StandInServices.Graph.Silent = true;
-		EngineHost.RunSeconds(8);
+		LogInWithoutPictures();
 		Assert.False(Loader.Downloading);
 		Assert.Equal(0, Pictures());
 		StandInServices.Graph.Silent = false;

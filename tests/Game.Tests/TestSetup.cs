@@ -41,6 +41,19 @@ public abstract class SceneTest : IDisposable
 		EngineHost.RunSeconds(8);
 	}
 
+	protected static Facebook Facebook { get { return (Facebook)Object.FindObjectOfType(typeof(Facebook)); } }
+	protected static RuntimeTextureLoader Loader { get { return (RuntimeTextureLoader)Object.FindObjectOfType(typeof(RuntimeTextureLoader)); } }
+
+	// A Facebook login to the ranking screen whose pictures fail: the Graph stand-in stops answering once the ranking has come.
+	protected static void LogInWithoutPictures()
+	{
+		LocalSaveData.GameFlow.CheckFacebookLogin(true);
+		GameScene.Start();
+		for (int i = 0; i < 600 && (Facebook == null || Facebook.FriendRankingList == null); i++) EngineHost.RunFrames(1);
+		StandInServices.Graph.Silent = true;
+		EngineHost.RunSeconds(8);
+	}
+
 	// After a guest login, the screen that the ranking screen's `goTo` opens.
 	protected static void Open(string goTo)
 	{
