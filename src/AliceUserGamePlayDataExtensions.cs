@@ -7,8 +7,7 @@ public static class AliceUserGamePlayDataExtensions
 	public static AliceUserGamePlayData DeepCopy( this AliceUserGamePlayData thisData)
 	{
         string raw = JSONHelper.ToJsonString(thisData);
-		AliceUserGamePlayData newCopy = JSONHelper.ToJsonObject<AliceUserGamePlayData>(raw);
-		return newCopy;
+		return JSONHelper.ToJsonObject<AliceUserGamePlayData>(raw);
 	}
 	
 	public static int GetCurrentCharacterWeaponLevel( this AliceUserGamePlayData thisData)
@@ -593,9 +592,9 @@ public static class AliceUserGamePlayDataExtensions
 	public static int CakeCount(this AliceUserGamePlayData thisData)
 	{
 		int cakeCount = thisData.GetItemCountOrValue(AliceGameItemType.Cake);
-		if (cakeCount >= 5)
+		if (cakeCount >= AliceGameValues.CakePieces)
 		{
-			return cakeCount / 5;
+			return cakeCount / AliceGameValues.CakePieces;
 		}
 		return 0;
 	}
@@ -603,16 +602,16 @@ public static class AliceUserGamePlayDataExtensions
 	public static int CakePieceCount(this AliceUserGamePlayData thisData)
 	{
 		int cakeCount = thisData.GetItemCountOrValue(AliceGameItemType.Cake);
-		if (cakeCount < 5)
+		if (cakeCount < AliceGameValues.CakePieces)
 		{
 			return cakeCount;
 		}
-		return cakeCount % 5;
+		return cakeCount % AliceGameValues.CakePieces;
 	}
 
 	public static bool ExceedMaxPetCount(this AliceUserGamePlayData thisData)
 	{
-		if (thisData.PetCount() >= 20)
+		if (thisData.PetCount() >= AliceGameValues.PetMaxCount)
 		{
 			return true;
 		}

@@ -572,13 +572,12 @@ public class Facebook : MonoBehaviour {
 				StartRequestMe (delegate() {
 					if (me != null) {
 						Logger.WriteLine ("Facebook Request Me Success");
-						string str = string.Format ("login [{0} / {1}]", me.name, me.id);
-						Logger.WriteLine (str);
+						Logger.WriteLine (string.Format ("login [{0} / {1}]", me.name, me.id));
 						StartRequestFriends (delegate() {
 							if (friends != null) {
 								Logger.WriteLine ("Facebook Request Friends Success");
-								StartRequestRanking (delegate(bool result2) {
-									if (result2) {
+								StartRequestRanking (delegate(bool rankingSuccess) {
+									if (rankingSuccess) {
 										Logger.WriteLine ("Facebook Request Ranking Success!");
 										LocalSaveData.GameFlow.CheckFacebookLogin(true);
 										logined = true;
@@ -781,11 +780,11 @@ public class FacebookRankingData
 				return null;
 			}
 			FacebookRankingData rankingData = new FacebookRankingData ();
-			JsonArray array = (JsonArray)jsonObject ["data"];
-			rankingData.data = new List<FacebookScoreData> (array.Count);
-			foreach (JsonObject o in array) {
+			JsonArray scoreArray = (JsonArray)jsonObject ["data"];
+			rankingData.data = new List<FacebookScoreData> (scoreArray.Count);
+			foreach (JsonObject scoreObject in scoreArray) {
 				// One unreadable entry discards the whole page.
-				FacebookScoreData data = FacebookScoreData.FromJsonObject (o);
+				FacebookScoreData data = FacebookScoreData.FromJsonObject (scoreObject);
 				if (data == null) {
 					return null;
 				}
@@ -810,10 +809,10 @@ public class FacebookFriends
 			if (!jsonObject.ContainsKey ("data")) {
 				return null;
 			}
-			JsonArray array = (JsonArray)jsonObject ["data"];
-			Dictionary<string, FacebookUser> friends = new Dictionary<string, FacebookUser> (array.Count);
-			foreach (JsonObject o in array) {
-				FacebookUser user = FacebookUser.FromJsonObject (o);
+			JsonArray friendArray = (JsonArray)jsonObject ["data"];
+			Dictionary<string, FacebookUser> friends = new Dictionary<string, FacebookUser> (friendArray.Count);
+			foreach (JsonObject friendObject in friendArray) {
+				FacebookUser user = FacebookUser.FromJsonObject (friendObject);
 				// One unreadable friend entry discards the whole page. Duplicate ids within a page
 				// keep the last one.
 				if (user == null) {

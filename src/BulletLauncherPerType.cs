@@ -18,16 +18,16 @@ public class BulletLauncherPerType {
 		bulletComponetMgr.PreloadComponent(bulletPrefabs, count); 
 	}
 	public void UseBullet(BaseBullet bulletPrefabs, BulletInfo bulletInfo, BulletSettingData sttingData) {
-		BaseBullet newEffect = (BaseBullet) bulletComponetMgr.InstantiateComponent(bulletPrefabs);
-		newEffect.InitializeForReuse(bulletInfo, sttingData,new BulletDestroyedDelegate(DestroyBullet));
+		BaseBullet newBullet = (BaseBullet) bulletComponetMgr.InstantiateComponent(bulletPrefabs);
+		newBullet.InitializeForReuse(bulletInfo, sttingData,new BulletDestroyedDelegate(DestroyBullet));
 	}
 	public BaseBullet MakeBullet(BaseBullet bulletPrefabs, BulletInfo bulletInfo, BulletSettingData sttingData, BulletDestroyedDelegate callBackBulletDestroyed) {
-		BaseBullet newEffect = (BaseBullet) bulletComponetMgr.InstantiateComponent(bulletPrefabs);
-		newEffect.InitializeForReuse(bulletInfo, sttingData, new BulletDestroyedDelegate(DestroyBullet));
+		BaseBullet newBullet = (BaseBullet) bulletComponetMgr.InstantiateComponent(bulletPrefabs);
+		newBullet.InitializeForReuse(bulletInfo, sttingData, new BulletDestroyedDelegate(DestroyBullet));
 		// All bullets from this launcher share one callback field, and the latest MakeBullet call
 		// sets it.
 		destroyDelegate = callBackBulletDestroyed;
-		return newEffect;
+		return newBullet;
 	}
 	/// <summary>
 	/// The callback runs before release, so it sees the bullet while it is still active.

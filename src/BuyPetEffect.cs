@@ -9,7 +9,7 @@ public class BuyPetEffect : ModalViewController {
 	private SoundPlayer soundPlayer;
 	public BuyPetExplosionEffect potionEffectPrefab;
 	private float fElapsedTimeSinceStarted;
-	private bool displayedPotionEffect;
+	private bool displayedExplosionEffect;
 
     protected override void Initialize() {
         base.Initialize();
@@ -21,16 +21,16 @@ public class BuyPetEffect : ModalViewController {
 		this.petViewController = (PetViewController)uiFlow.CurrentViewController;
 		
 		fElapsedTimeSinceStarted = 0f;
-		displayedPotionEffect = false;
+		displayedExplosionEffect = false;
     }
 	
 	void Update() {
 		fElapsedTimeSinceStarted += Time.deltaTime;
 		
-		// displayedPotionEffect makes the explosion spawn only once, even though Update keeps
+		// displayedExplosionEffect makes the explosion spawn only once, even though Update keeps
 		// running.
-		if (!displayedPotionEffect && fElapsedTimeSinceStarted >= 2f) {
-			displayedPotionEffect = true;
+		if (!displayedExplosionEffect && fElapsedTimeSinceStarted >= 2f) {
+			displayedExplosionEffect = true;
 			
 			var effect = petViewController.CreatePrefab("BuyPetExplosionEffect", 0f, 0f, 0f, 640f, 960f);
 			// If creation fails, the flag is already set, so there is no retry.

@@ -310,10 +310,10 @@ public abstract class Character : MonoBehaviour
 
         // The Y position is converted into the anchor's local space by subtracting the anchor's
         // world Y.
-        float   initPositionYmagnification  =   inGameMgr.playerController.GetCharacterYPosition();
+        float   initPositionY  =   inGameMgr.playerController.GetCharacterYPosition();
 
         //    Í      ťńą Č (  Č = Í Í ÄÁ.
-        transform.localPosition     =   new Vector3(0.0f, initPositionYmagnification - td2dCameraAnchor.transform.position.y , transform.localPosition.z);
+        transform.localPosition     =   new Vector3(0.0f, initPositionY - td2dCameraAnchor.transform.position.y , transform.localPosition.z);
 
 
         //    ÄE.
@@ -410,11 +410,11 @@ public abstract class Character : MonoBehaviour
             //    marioÄż  kĚ.
             Vector3 curLocalPosition    =   transform.localPosition;
 
-            float               initPositionYmagnification  =   inGameMgr.playerController.GetCharacterYPosition();
+            float               initPositionY  =   inGameMgr.playerController.GetCharacterYPosition();
             // When the potion ends, the character returns to its normal Y position and keeps its
             // current X.
             transform.localPosition     =   new Vector3(curLocalPosition.x, 
-                                                        initPositionYmagnification - td2dCameraAnchor.transform.position.y,
+                                                        initPositionY - td2dCameraAnchor.transform.position.y,
                                                         curLocalPosition.z);
         }
     }

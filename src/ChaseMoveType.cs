@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ChaseMoveType : MonoBehaviour 
 {
-    private Transform parentTransforom;
+    private Transform targetTransform;
     private Vector3 distanceWithTarget;
 
     // Use this for initialization
@@ -17,14 +17,14 @@ public class ChaseMoveType : MonoBehaviour
     // Update is called once per frame
     void Update () 
     {
-        if( parentTransforom == null)
+        if( targetTransform == null)
         {
             return;
         }
 
         // Local positions are compared, which only lines up when both objects share the same
         // parent; Pet.SetPosition parents the pet to the camera anchor.
-        Vector3 targetPosition = parentTransforom.localPosition;
+        Vector3 targetPosition = targetTransform.localPosition;
         targetPosition += distanceWithTarget;
 
         float fSign = 0.0f;
@@ -48,7 +48,7 @@ public class ChaseMoveType : MonoBehaviour
 
     public void SetTarget(Transform targetTrans, Vector3 distanceWithTargetPosition)
     {
-        parentTransforom = targetTrans;
+        targetTransform = targetTrans;
         distanceWithTarget = distanceWithTargetPosition;
     }
 }

@@ -59,12 +59,12 @@ public class DropController : Controller
         }
 
         int winningIndex = monsterLevelInfo.goldItemDropProbaTable.GetWinningIndex();
-        if (winningIndex == -1)
+        if (winningIndex == ProbaTable.notWinningIndex)
         {
             return;
         }
 
-        if (winningIndex == 6)
+        if (winningIndex == (int)GoldAndItemDropIndex.Item)
         {
             itemDropper.DropItem(monster);
         }

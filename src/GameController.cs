@@ -39,9 +39,9 @@ public class GameController : MonoBehaviour
 	/// <summary>
 	/// The map eases to the new speed over the given number of frames.
 	/// </summary>
-	public void UpdateMapSpeed(float mapPixelSpeed, float f)
+	public void UpdateMapSpeed(float mapPixelSpeed, float fFrames)
 	{
-		map.ChangeSpeed(mapPixelSpeed, f);
+		map.ChangeSpeed(mapPixelSpeed, fFrames);
 	}
 
 	public void ShowBackground()

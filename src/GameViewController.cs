@@ -162,7 +162,7 @@ public class GameViewController : UIViewController
 		this.facebook.StartRequestRanking(delegate(bool result) 
 		{
 			this.GameOverResult();
-		}, 120000);		
+		}, Facebook.DefaultTimeoutMilliSeconds);		
 	}
 	
 		
@@ -203,7 +203,7 @@ public class GameViewController : UIViewController
 				this.facebook.StartPostScore(delegate() 
 				{
 					this.RefreshRanking();	
-				}, 120000);						
+				}, Facebook.DefaultTimeoutMilliSeconds);						
 			}
 			else
 			{

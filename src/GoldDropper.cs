@@ -91,37 +91,37 @@ public class GoldDropper {
 		goldDropInfoList = new Dictionary<int, GoldDropInfo>();
 		
 		GoldDropInfo newInfo = new GoldDropInfo();
-		newInfo.index = 0;
+		newInfo.index = (int)GoldAndItemDropIndex.Gold1;
 		newInfo.fAmount = 1f;
 		newInfo.name = "Gold1";
 		goldDropInfoList.Add(newInfo.index, newInfo);
 	
 		GoldDropInfo newInfo2 = new GoldDropInfo();
-		newInfo2.index = 1;
+		newInfo2.index = (int)GoldAndItemDropIndex.Gold2;
 		newInfo2.fAmount = 10f;
 		newInfo2.name = "Gold2";
 		goldDropInfoList.Add(newInfo2.index, newInfo2);
 
 		GoldDropInfo newInfo3 = new GoldDropInfo();
-		newInfo3.index = 2;
+		newInfo3.index = (int)GoldAndItemDropIndex.Gold3;
 		newInfo3.fAmount = 20f;
 		newInfo3.name = "Gold3";
 		goldDropInfoList.Add(newInfo3.index, newInfo3);
 
 		GoldDropInfo newInfo4 = new GoldDropInfo();
-		newInfo4.index = 3;
+		newInfo4.index = (int)GoldAndItemDropIndex.Gold4;
 		newInfo4.fAmount = 30f;
 		newInfo4.name = "Gold4";
 		goldDropInfoList.Add(newInfo4.index, newInfo4);
 
 		GoldDropInfo newInfo5 = new GoldDropInfo();
-		newInfo5.index = 4;
+		newInfo5.index = (int)GoldAndItemDropIndex.Gold5;
 		newInfo5.fAmount = 40f;
 		newInfo5.name = "Gold5";
 		goldDropInfoList.Add(newInfo5.index, newInfo5);
 
 		GoldDropInfo newInfo6 = new GoldDropInfo();
-		newInfo6.index = 5;
+		newInfo6.index = (int)GoldAndItemDropIndex.Gold6;
 		newInfo6.fAmount = 50f;
 		newInfo6.name = "Gold6";
 		goldDropInfoList.Add(newInfo6.index, newInfo6);		

@@ -165,10 +165,10 @@ public class HaveItemController : Controller {
 		{
 			for(int cycle=0; cycle<aliceInvenList.Count; cycle++) 
 			{
-				AliceGameItem playerInfo = aliceInvenList[cycle];
+				AliceGameItem invenItem = aliceInvenList[cycle];
 				
 				// An unknown type gives null info and is skipped.
-				AddItemFromInvenWithCount(GetItemDescriptionInfo(playerInfo.Type), playerInfo.CountOrValue);
+				AddItemFromInvenWithCount(GetItemDescriptionInfo(invenItem.Type), invenItem.CountOrValue);
 			}
 				
 		}

@@ -555,7 +555,7 @@ public class InGameManager : MonoBehaviour
 
         // Cake is used in fives at the start; only when that fails is the DreamingTwo button
         // offered at once. Otherwise CakeUseEffectFinished offers it.
-        if (haveItemController.UseHaveItem(AliceGameItemType.Cake, 5) == true)
+        if (haveItemController.UseHaveItem(AliceGameItemType.Cake, AliceGameValues.CakePieces) == true)
         {
             soundController.PlayOneShotSound(SoundType.CakeUse);
         }

@@ -23,10 +23,10 @@ public class ItemDropper {
 		// Weights 27+27+20+26 add up to 100; the keys are AliceGameItemType values cast from int.
 		kindOfItemProbaTable = new ProbaTable(1f);
 		
-		kindOfItemProbaTable.AddProbaInTable(3, 27);		
-		kindOfItemProbaTable.AddProbaInTable(5, 27);		
-		kindOfItemProbaTable.AddProbaInTable(6, 20);		
-		kindOfItemProbaTable.AddProbaInTable(7, 26);
+		kindOfItemProbaTable.AddProbaInTable((int)AliceGameItemType.DoubleAttack, 27);		
+		kindOfItemProbaTable.AddProbaInTable((int)AliceGameItemType.WaterShield, 27);		
+		kindOfItemProbaTable.AddProbaInTable((int)AliceGameItemType.MagicPotion, 20);		
+		kindOfItemProbaTable.AddProbaInTable((int)AliceGameItemType.DoublePoint, 26);
 		
 		dropItemComponent.PreloadComponent(dropItemPref.GetComponent <DroppedItem>(), 4);
 	}
@@ -40,7 +40,7 @@ public class ItemDropper {
 		int winningItemIndex = GetWinningDropItemIndex();
 		
 		// -1 means nothing was won, so nothing is spawned.
-		if (winningItemIndex == -1) {
+		if (winningItemIndex == ProbaTable.notWinningIndex) {
 			return;	
 		}
 		

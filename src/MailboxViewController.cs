@@ -96,9 +96,9 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 		ShowWaiting();
 		
 		List<AliceInboxItem> cakeList = new List<AliceInboxItem>(InboxList.Count);
-		foreach (AliceInboxItem e in InboxList) {
-			if (e.Type == AliceInboxItemType.UserCake) {	
-				cakeList.Add(e);
+		foreach (AliceInboxItem inboxItem in InboxList) {
+			if (inboxItem.Type == AliceInboxItemType.UserCake) {	
+				cakeList.Add(inboxItem);
 			}
 		}
 
@@ -107,9 +107,9 @@ public class MailboxViewController : UIViewController, UITableViewDelegate
 
 			if (response != null) {
 				List<string> receivedKeyList = new List<string>(cakeList.Count);
-				foreach (AliceInboxItem e2 in cakeList) {
-					InboxList.Remove(e2);
-					receivedKeyList.Add(e2.RowKey);
+				foreach (AliceInboxItem cakeItem in cakeList) {
+					InboxList.Remove(cakeItem);
+					receivedKeyList.Add(cakeItem.RowKey);
 				}
 
 				LocalSaveData.ReceivedList.AddRange(receivedKeyList);

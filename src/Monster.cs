@@ -265,8 +265,8 @@ public class Monster : MonoBehaviour
 		float screenHeight = InGameInfo.GetScreenHeight();
 		// Distance from the top of the screen; the steal check fires once, when a monster is 300
 		// or more units down.
-		float monsterY = screenHeight -  transform.position.y;
-		if(monsterY >= 300){
+		float distanceFromTop = screenHeight -  transform.position.y;
+		if(distanceFromTop >= 300){
 			passedbyStealLine = true;
 			inGameMgr.monsterController.CheckMonsterStolen(this);
 		}

@@ -388,7 +388,7 @@ public class MonsterController : Controller {
 			{
 				// Random.Range with int arguments excludes the upper bound, so only enum values
 				// 0..4 can be chosen.
-				controllValue.eMonsterPattern = (MonsterConfig.MonsterPattern)UnityEngine.Random.Range(0, 5);
+				controllValue.eMonsterPattern = (MonsterConfig.MonsterPattern)UnityEngine.Random.Range(0, (int)MonsterConfig.MonsterPattern.PatternEnd);
 			}
 			else
 			{
@@ -488,14 +488,14 @@ public class MonsterController : Controller {
 	{
 		// Score distance is measured from the top of the screen down to the monster, so monsters
 		// killed lower on the screen earn a larger multiplier.
-		float fMonsterScoreByDistance = InGameInfo.GetScreenHeight() - monster.transform.position.y;
+		float fDistanceFromTop = InGameInfo.GetScreenHeight() - monster.transform.position.y;
 		float fScore = this.GetDefaultScoreOfMonster(monster.GetLevel());
 
 		// While the magic potion is active, the distance multiplier and its floating text are
 		// skipped, and the kill counts at base score.
 		if(enabledMagicPotion == false)
 		{
-			float fScoreMagnification = this.GetScoreMagnificationByDistance(fMonsterScoreByDistance);
+			float fScoreMagnification = this.GetScoreMagnificationByDistance(fDistanceFromTop);
 			
 			string text;
 			if( fScoreMagnification == 1.0f )
@@ -531,8 +531,8 @@ public class MonsterController : Controller {
 		{
 			// The full-row bonus is half the sum of the row's default scores. Five level-0
 			// monsters give 50 × 0.5 = 25.
-			float fCurrentGold = spawnInfoAtLine.GetSumOfDefaultScoreAtLine(monster.GetLineNumber()) * this.GetScoreMagnificationByAllClear();
-			fScore += fCurrentGold;
+			float fAllClearBonusScore = spawnInfoAtLine.GetSumOfDefaultScoreAtLine(monster.GetLineNumber()) * this.GetScoreMagnificationByAllClear();
+			fScore += fAllClearBonusScore;
 			inGameMgr.effectController.UseIndependentSimpleEffect(SimpleEffectType.eff_AllClear, new Vector3(0, 200, 0), 1.0f);
 		}
 
@@ -892,40 +892,40 @@ public class MonsterController : Controller {
 	private void CalculateMonsterDropProba()
 	{
 		foreach (KeyValuePair<int,MonsterLevelInfo> pair in monsterLevelInfoList) {
-			MonsterLevelInfo monster = pair.Value;
+			MonsterLevelInfo info = pair.Value;
 
 			// The table is rebuilt from scratch on every call, so changes to multipliers never
 			// stack up on stale entries.
-			monster.goldItemDropProbaTable.Clear();
+			info.goldItemDropProbaTable.Clear();
 			float fSum = 0.0f;
 
-			float item1 = monster.defaultDropProba.gold2 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
-			monster.goldItemDropProbaTable.AddProbaInTable(1, item1);
-			fSum += item1;
+			float fGold2Proba = info.defaultDropProba.gold2 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Gold2, fGold2Proba);
+			fSum += fGold2Proba;
 
-			float item2 = monster.defaultDropProba.gold3 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
-			monster.goldItemDropProbaTable.AddProbaInTable(2, item2);
-			fSum += item2;
+			float fGold3Proba = info.defaultDropProba.gold3 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Gold3, fGold3Proba);
+			fSum += fGold3Proba;
 
-			float item3 = monster.defaultDropProba.gold4 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
-			monster.goldItemDropProbaTable.AddProbaInTable(3, item3);
-			fSum += item3;
+			float fGold4Proba = info.defaultDropProba.gold4 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Gold4, fGold4Proba);
+			fSum += fGold4Proba;
 
-			float item4 = monster.defaultDropProba.gold5 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
-			monster.goldItemDropProbaTable.AddProbaInTable(4, item4);
-			fSum += item4;
+			float fGold5Proba = info.defaultDropProba.gold5 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Gold5, fGold5Proba);
+			fSum += fGold5Proba;
 
-			float item5 = monster.defaultDropProba.gold6 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
-			monster.goldItemDropProbaTable.AddProbaInTable(5, item5);
-			fSum += item5;
+			float fGold6Proba = info.defaultDropProba.gold6 * controllProba.fMagnificationOfDropCandyProba * controllProba.fAdditionalCandyDropProba;
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Gold6, fGold6Proba);
+			fSum += fGold6Proba;
 
-			float item6 = monster.defaultDropProba.item * controllProba.fMagnificationOfDropItemProba * controllProba.fAdditionalItemDropProba;
-			monster.goldItemDropProbaTable.AddProbaInTable(6, item6);
-			fSum += item6;
+			float fItemProba = info.defaultDropProba.item * controllProba.fMagnificationOfDropItemProba * controllProba.fAdditionalItemDropProba;
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Item, fItemProba);
+			fSum += fItemProba;
 
 			// Entry 0 takes whatever is left of 100 as the common-gold chance. If the boosted
 			// chances add up to more than 100, this entry goes negative.
-			monster.goldItemDropProbaTable.AddProbaInTable(0, (100.0f - fSum));
+			info.goldItemDropProbaTable.AddProbaInTable((int)GoldAndItemDropIndex.Gold1, (100.0f - fSum));
 		}
 	}
 	

@@ -101,7 +101,7 @@ public class PetController : Controller
             /***********************************************
             *   ľäâ
             ***********************************************/
-            for( int i = 0; i < 8; ++i )
+            for( int i = 0; i < (int)AliceGamePetSkillType.MaxOrNone; ++i )
             {
                 // Skill types are probed by index from 0 to 7, so the enum must keep its values in
                 // that range for each one to be checked.
@@ -142,7 +142,7 @@ public class PetController : Controller
             /***********************************************
             *   ľäâ
             ***********************************************/
-            for( int i = 0; i < 8; ++i )
+            for( int i = 0; i < (int)AliceGamePetSkillType.MaxOrNone; ++i )
             {
                 int skillValue  =   0;
                 if( serverData.TryGetPetSkill(PetEquippedSide.Right, (AliceGamePetSkillType)i, out skillValue) == true )
@@ -158,7 +158,7 @@ public class PetController : Controller
     {
         // Stored values are integer percentages, so 40 becomes 0.4 and 400 becomes 4.0.
         float fSkillValue   =   skillValue / 100.0f;     //  0ł~400 -> 0.4ł~4.0
-        switch((AliceGamePetSkillType)petSkillType)
+        switch(petSkillType)
         {
             case    AliceGamePetSkillType.MoreCritical:
                 inGameMgr.monsterController.IncreaseCritical(fSkillValue);
@@ -190,17 +190,17 @@ public class PetController : Controller
 
     private Pet MakePetByType(AliceGamePetType petType)
     {
-        Pet     petPref   =   null;
+        Pet     pet   =   null;
 
         GameObject prefObject   =   null;
         if( petPrefabList.TryGetValue(petType, out prefObject) == true )
         {
             // Each call makes a new instance from the prefab's Pet component, so every pet is a
             // separate scene object.
-            petPref   =   (Pet)Object.Instantiate(prefObject.GetComponent<Pet>());
+            pet   =   (Pet)Object.Instantiate(prefObject.GetComponent<Pet>());
         }
 
-        return  petPref;
+        return  pet;
     }
 
     /// <summary>

@@ -143,19 +143,19 @@ public class RankingCell : MonoBehaviour
 		
 		set
 		{
-			int tmp = int.Parse(value);
+			int rank = int.Parse(value);
 			// Ranks below 4 replace the number with a medal sprite; any value under 2 other than
 			// 1, such as 0 or negatives, also lands here and gets the third-place medal.
-			if (tmp < 4){ 	
+			if (rank < 4){ 	
 				RankLabel.text = string.Empty;
 				RankLabel.Commit();
 				MedalImage.SetActive(true);
 				
-				if (tmp == 1)
+				if (rank == 1)
 				{
 					MedalSprite.spriteId = MedalSprite.GetSpriteIdByName("ui_ranking_1st");
 				}
-				else if (tmp == 2)
+				else if (rank == 2)
 				{
 					MedalSprite.spriteId = MedalSprite.GetSpriteIdByName("ui_ranking_2nd");
 				}

@@ -435,9 +435,9 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 		ShowWaiting();
 		facebook.SendRequest(userId, LocalStrings.GetText("MSG_FACEBOOK_CAKE"), delegate(bool result) {
 			if (result == true) {
-				Action<bool> sendCakeHandler = delegate(bool result2) {
+				Action<bool> sendCakeHandler = delegate(bool serverResult) {
 					HideWaiting();
-					handler(result2);
+					handler(serverResult);
 				};
 				welrelioServer.SendCakeRequest(userId, sendCakeHandler);
 			} else {
@@ -492,8 +492,8 @@ public class RankingViewController : UIViewController, UITableViewDelegate
 					LocalSaveData.SentList.Mark(userId);
 					clickedCell.CanSend = false;
 					ReceiveInviteBonus(
-						delegate(bool result2) {
-							if (result2 == true) {
+						delegate(bool bonusReceived) {
+							if (bonusReceived == true) {
 								NeedToRefresh("InviteBonus");
 								CreatePrefab("InviteBonus", 0, 0, -1);
 							}

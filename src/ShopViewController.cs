@@ -59,7 +59,7 @@ public class ShopViewController : UIViewController
         dreamingButton.UpperText = string.Format("{0}", gameData.GetItemCountOrValue(AliceGameItemType.DreamingTwo));
 
         // Cake
-        cakeButton.UpperText = string.Format("{0}", (gameData.GetItemCountOrValue(AliceGameItemType.Cake) / 5));
+        cakeButton.UpperText = string.Format("{0}", (gameData.GetItemCountOrValue(AliceGameItemType.Cake) / AliceGameValues.CakePieces));
 
         // Re-runs the click for the current selection so the buy panel matches the new counts.
         // Callers reset buyCount to 0 first, and the zero case in ItemClicked then raises it back
@@ -273,7 +273,7 @@ public class ShopViewController : UIViewController
         // still uses buyCount, so 2 cakes cost 2 * price and add 10.
         int realBuyCount = buyCount;
         if (currentSelectedItemType == AliceGameItemType.Cake)
-            realBuyCount *= 5;
+            realBuyCount *= AliceGameValues.CakePieces;
         int price = targetItem.price * buyCount;
         this.BuyItem(targetItem.itemType, price, realBuyCount);
     }
@@ -330,7 +330,7 @@ public class ShopViewController : UIViewController
             int curCount = gameData.GetItemCountOrValue(itemData.itemType);
             if (itemData.itemType == AliceGameItemType.Cake)
             {
-                if (curCount + count * 5 > 495)
+                if (curCount + count * AliceGameValues.CakePieces > 495)
                 {
                     return false;
                 }

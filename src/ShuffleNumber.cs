@@ -24,9 +24,9 @@ public class ShuffleNumber {
     int totalCount = randomIndex.Count;   // 공을 굴릴 횟수
     // Each pass moves a random element to the end, so the count stays totalCount throughout.
     for (int i = 0; i < totalCount; i++) {
-      int shuffle = Random.Range(0, totalCount);
-      randomIndex.Add(randomIndex[shuffle]);
-      randomIndex.RemoveAt(shuffle);
+      int pickedIndex = Random.Range(0, totalCount);
+      randomIndex.Add(randomIndex[pickedIndex]);
+      randomIndex.RemoveAt(pickedIndex);
     }
   }
 

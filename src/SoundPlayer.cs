@@ -65,14 +65,14 @@ public class SoundPlayer : MonoBehaviour
         if(!enabledEffectSound) return;
         if (!initialized) Init();
         
-        AudioClip tmpSource;
+        AudioClip clip;
 
         // 전달 받은 sound 타입으로 sound를 사용
-        if (soundClipList.TryGetValue(soundType, out tmpSource)) {
+        if (soundClipList.TryGetValue(soundType, out clip)) {
             // Takes a pooled instance. DestroyOneShotSound must hand it back, or the pool keeps
             // growing.
             Sound sound = (Sound)audioComponentManager.InstantiateComponent(soundPrefab.GetComponent<Sound>());
-            sound.InitializeForReuse(tmpSource, fVolume);
+            sound.InitializeForReuse(clip, fVolume);
 
             // A null parentTransform leaves the sound at the scene root.
             sound.transform.parent = parentTransform;
@@ -100,13 +100,13 @@ public class SoundPlayer : MonoBehaviour
         // nothing, so loops never stack.
         if (loopSoundList.ContainsKey(soundType)) return;
 
-        AudioClip tmpSource;
+        AudioClip clip;
 
         // SE Info를 검색
         // 매핑안되어있는 사운드면 로드 X
-        if (soundClipList.TryGetValue(soundType, out tmpSource)) {
+        if (soundClipList.TryGetValue(soundType, out clip)) {
             Sound sound = (Sound)audioComponentManager.InstantiateComponent(soundPrefab.GetComponent<Sound>());
-            sound.InitializeForReuse(tmpSource, fVolume);
+            sound.InitializeForReuse(clip, fVolume);
 
             sound.transform.parent = parentTransform;
             sound.PlayLoopSound();

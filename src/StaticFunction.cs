@@ -15,9 +15,9 @@ public static class StaticFunction {
     if (collectionData != null) {
       tk2dSprite sprite = tk2dSprite.AddComponent(result, collectionData, 0);
       // Every picture is scaled to 1.4 times on X and Y; Z stays 1.
-      float width = 1.4f;
-      float height = 1.4f;
-      result.transform.localScale = new Vector3(width, height, 1.0f);
+      float scaleX = 1.4f;
+      float scaleY = 1.4f;
+      result.transform.localScale = new Vector3(scaleX, scaleY, 1.0f);
     }
 
     return result;

@@ -7,7 +7,7 @@ public class TestViewController : UIViewController {
 
     WelrelioLabel immortalLabel;
     WelrelioLabel shortWaveLabel;
-    WelrelioLabel weaponLevel;
+    WelrelioLabel weaponLevelLabel;
 
     ServerWrapper serverWrapper;
     InGameManager inGameManager;
@@ -17,7 +17,7 @@ public class TestViewController : UIViewController {
         base.Initialize();
         immortalLabel = FindLabel("ImmortalLabel");
         shortWaveLabel = FindLabel("ShortWaveLabel");
-        weaponLevel = FindLabel("WeaponLevel");
+        weaponLevelLabel = FindLabel("WeaponLevel");
         inGameManager = FindObjectOfType(typeof(InGameManager)) as InGameManager;
     }
     
@@ -83,8 +83,8 @@ public class TestViewController : UIViewController {
         int level = serverWrapper.GetTestBulletLevel();
         // 35 is the weapon level cap, the same one the shop uses.
         if (level < 35)
-            weaponLevel.Text = string.Format("{0} -> {1}", level, level + 1);
+            weaponLevelLabel.Text = string.Format("{0} -> {1}", level, level + 1);
         else
-            weaponLevel.Text = string.Format("MAX : {0}", level);
+            weaponLevelLabel.Text = string.Format("MAX : {0}", level);
     }
 }

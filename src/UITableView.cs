@@ -221,13 +221,13 @@ public class UITableView : MonoBehaviour
 	
 	public GameObject[] GetVisibleCells()
 	{
-		int visibleCellCount = VisibleCells.transform.childCount;
+		int boundCellCount = VisibleCells.transform.childCount;
 		
 		// Returns null, not an empty array, when nothing is bound.
-		if (visibleCellCount == 0) return null;
+		if (boundCellCount == 0) return null;
 		
-		List<GameObject> cells = new List<GameObject>(visibleCellCount);
-		for (int i = 0; i < visibleCellCount; ++i)
+		List<GameObject> cells = new List<GameObject>(boundCellCount);
+		for (int i = 0; i < boundCellCount; ++i)
 		{
 			cells.Add(VisibleCells.transform.GetChild(i).gameObject);
 		}

@@ -109,7 +109,7 @@ public class UsedItemController : Controller
         int nWinningIndex = randomItemProbaByCake.GetWinningIndex();
         // A result of -1 means the table picked nothing. The cake use then counts as failed and
         // the old selection stays.
-        if (nWinningIndex == -1)
+        if (nWinningIndex == ProbaTable.notWinningIndex)
         {
             return false;
         }

@@ -163,7 +163,7 @@ namespace tk2dRuntime.TileMap
         {
             // This value is passed on as skipPrefabs: at runtime prefab tiles are left out of the
             // mesh, and in edit mode they are drawn.
-            bool useColor = (editMode == true) ? false : true;
+            bool skipPrefabs = (editMode == true) ? false : true;
 			bool onlyIfDirty = !forceBuild;
 			
             for (int layer = 0, n = tileMap.data.NumLayers; layer < n; ++layer)
@@ -209,7 +209,7 @@ namespace tk2dRuntime.TileMap
 						{
 	                        // Edit mode always builds. At runtime, layers with skipMeshGeneration
 	                        // keep the cleared mesh.
-	                        BuildForChunk(tileMap, chunk, colorChunk, useColorLayer, useColor, baseX, baseY);
+	                        BuildForChunk(tileMap, chunk, colorChunk, useColorLayer, skipPrefabs, baseX, baseY);
 						}
 
                         if (chunk.mesh != null) {
