@@ -1,4 +1,4 @@
-// The host's part of the engine: the scene roots the game's scripts find by type or name (DESIGN section 5), and the commands.
+// The host's part of the engine: the scene roots the game's scripts find by type or name, and the commands.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -43,7 +43,7 @@ namespace UnityEngine
 		}
 	}
 
-	// A view: one line per object, `<path> [ComponentType ...] [key=value ...]` (see DESIGN section 3).
+	// A view: one line per object, `<path> [ComponentType ...] [key=value ...]`.
 	static class View
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
